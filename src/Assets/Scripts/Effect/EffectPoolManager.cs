@@ -45,7 +45,7 @@ public class EffectPoolManager : SingletonMonoBehaviour<EffectPoolManager>
 	/// <param name="effectPos">エフェクト位置</param>
 	/// <param name="despawnSeconds">n秒後に回収する場合の秒数</param>
 	/// <returns>生成されたエフェクト</returns>
-	public Transform SpawnGameEffect(GameEffectType effectType, Vector2 effectPos, float despawnSeconds)
+	public Transform SpawnGameEffect(GameEffectType effectType, Vector2 effectPos, float despawnSeconds = -1f)
 	{
 		string effectName = null;
 

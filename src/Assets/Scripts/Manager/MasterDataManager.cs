@@ -124,7 +124,7 @@ public class MasterDataManager : SingletonMonoBehaviour<MasterDataManager> {
     public bool IsObjectBase(int mapId, int objectId) {
         var result = GetMapObjectArray(mapId).FirstOrDefault(o => o.id == objectId);
         if (result == null) return false;
-        return result.kind != MapObjectKind.None && result.kind != MapObjectKind.Home;
+        return result.kind != MapObjectKind.None && result.kind != MapObjectKind.Home && result.kind != MapObjectKind.Rubble;
     }
 
     public bool IsRebirthObject(int mapId, int objectId)

@@ -493,7 +493,7 @@ public class MapEditUIController : MonoBehaviour
     /// </summary>
     /// <param name="save">true : 保存したとき、false : ソロのデータを削除したとき</param>
     /// <param name="callback">ポップアップが消えたら実行したい処理</param>
-    public void OpenDonePopup(bool save, Action callback)
+    public void OpenDonePopup(bool save, Action callback = null)
     {
         okCallback = callback;
         doneButtonSet.SetActive(true);
@@ -509,7 +509,7 @@ public class MapEditUIController : MonoBehaviour
     /// <param name="mode">ポップアップから行う操作の種類</param>
     /// <param name="positiveCallback">Okが押されたときに発火させたい処理</param>
     /// <param name="negativeCallback">Noが押されたときに発火させたい処理</param>
-    public void OpenConfirmPopup(MapEditDataControlMode mode, Action positiveCallback, Action negativeCallback)
+    public void OpenConfirmPopup(MapEditDataControlMode mode, Action positiveCallback, Action negativeCallback = null)
     {
         yesCallback = positiveCallback;
         noCallback = negativeCallback;
@@ -543,7 +543,7 @@ public class MapEditUIController : MonoBehaviour
     /// </summary>
     /// <param name="message">表示するエラーメッセージ</param>
     /// <param name="callback">ポップアップを閉じた時に実行する処理。</param>
-    public void OpenErrorPopup(string message,Action callback)
+    public void OpenErrorPopup(string message,Action callback = null)
     {
         okCallback = callback;
         

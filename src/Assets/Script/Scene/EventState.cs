@@ -1,0 +1,27 @@
+using UniFramework.Fsm;
+using UniFramework.Generic;
+
+/// <summary>
+/// イベント中のステート（メインシーン・ホームシーン共通）
+/// </summary>
+public class EventState : FSMState
+{
+    private int eventId;
+
+    public override void OnEnter(object[] param)
+    {
+        // param = { "eventId", イベントID }
+        eventId = GetParam<int>(param, "eventId");
+
+        Owner.OnEnterEventState(eventId);
+
+        // イベントが終わるとシーンのEndEventが呼ばれ、ステートを出る
+        SingletonMonoBehaviour<GameEventManager>.Instance.StartGameEvent(eventId);
+    }
+
+    public override void OnExit()
+    {
+        Owner.OnExitEventState(eventId);
+        Owner.RemoveState(GameState.Event);
+    }
+}

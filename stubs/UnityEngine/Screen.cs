@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Screen (Unity engine): a portrait phone screen
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width
+        {
+            get { return 1080; }
+        }
+
+        public static int height
+        {
+            get { return 1920; }
+        }
+    }
+}
