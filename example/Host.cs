@@ -61,13 +61,14 @@ public static class Host
                     break;
             }
         }
-        catch (TargetInvocationException e)
-        {
-            output.WriteLine("exception: " + e.InnerException);
-        }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
         {
             output.WriteLine("bad command: " + line + " (" + e.Message + ")");
+        }
+        catch (Exception e)
+        {
+            // the game's own exception: reported and the game goes on, as in Unity
+            output.WriteLine("exception: " + (e is TargetInvocationException ? e.InnerException : e));
         }
         return true;
     }

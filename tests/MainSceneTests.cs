@@ -1,0 +1,87 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MainSceneTests
+{
+    // The area's opening event has been seen, so the map takes taps at once.
+    static void OpeningEventSeen()
+    {
+        UserDataManager.Instance.UpdatePastEventList(101);
+        UserDataManager.Instance.SaveUserData();
+    }
+
+    static BaseObjectTileController Tile(int gridNo, int columnNo)
+    {
+        return Object.FindObjectsOfType<BaseObjectTileController>().Single(t => t.GridNo == gridNo && t.ColumnNo == columnNo);
+    }
+
+    [Fact]
+    public void MapLoadsFromTheMasterThenFromTheSavedMapWithTheStatusPanelFromTheUserData()
+    {
+        using (var play = new Play())
+        {
+            OpeningEventSeen();
+            var screen = play.Do("scene MainScene", "show");
+            Assert.Contains("levelText: Lv.1", screen);
+            Assert.Contains("currentBatteryText: 50", screen);
+            Assert.Contains("moneyText: 0", screen);
+            Assert.True(Tile(6, 11).IsObject());
+
+            screen = play.Do("tap 6 11", "wait 3", "show");
+            Assert.False(Tile(6, 11).IsObject());
+            Assert.Contains("expText: 1/10", screen);
+            Assert.Contains("currentBatteryText: 49", screen);
+            Assert.Contains("moneyText: 5", screen);
+
+            play.Do("quit");
+            play.Start();
+            screen = play.Do("scene MainScene", "show");
+            Assert.False(Tile(6, 11).IsObject());
+            Assert.True(Tile(6, 13).IsObject());
+            Assert.Contains("moneyText: 5", screen);
+        }
+    }
+
+    [Fact]
+    public void ProgressReachesTheNextRunOnlyThroughPauseOrQuit()
+    {
+        using (var play = new Play())
+        {
+            OpeningEventSeen();
+            play.Do("scene MainScene", "tap 6 11", "wait 3");
+            play.Start();
+            Assert.False(UserDataManager.Instance.ExistPastEventId(101));
+
+            OpeningEventSeen();
+            play.Do("scene MainScene", "tap 6 11", "wait 3");
+            EngineHost.Pause(true);
+            play.Start();
+            play.Do("scene MainScene");
+            Assert.True(UserDataManager.Instance.ExistPastEventId(101));
+            Assert.False(Tile(6, 11).IsObject());
+        }
+    }
+
+    [Fact]
+    public void QueuedClearStateTakesItsParametersThenHandsOnToTheClearEvent()
+    {
+        using (var play = new Play())
+        {
+            OpeningEventSeen();
+            play.Do("scene MainScene");
+            var scene = Play.Live<MainSceneController>();
+            scene.AddState(GameState.Clear, new object[] { "mapName", "荒野", "newMapId", 2 });
+
+            var screen = play.Do("wait 6", "show");
+            Assert.IsType<ClearState>(scene.GetCurrentFSMState());
+            Assert.Contains("areaClearText: <color=#FDAAED>荒野</color>をクリアしました！", screen);
+            Assert.Contains("popup: MapOpenPopupController", screen);
+
+            play.Do("call MapOpenPopupController.OnClickClose", "wait 2");
+            Assert.IsType<EventState>(scene.GetCurrentFSMState());
+            Assert.False(scene.stateDic.ContainsKey(GameState.Clear));
+            Assert.True(Play.Live<Area1EventController>().isActiveAndEnabled);
+        }
+    }
+}
