@@ -11,6 +11,19 @@ public class MainSceneTests
         UserDataManager.Instance.SaveUserData();
     }
 
+    // Taps through an event's talk, then closes its tutorials.
+    static void PlayThroughEvent(Play play)
+    {
+        for (var i = 0; i < 80; i++)
+        {
+            play.Do("call GameEventController.OnClickNextMessage", "wait 1");
+        }
+        for (var i = 0; i < 4; i++)
+        {
+            play.Do("call GameEventController.OnClickCloseTutorial", "wait 1");
+        }
+    }
+
     static BaseObjectTileController Tile(int gridNo, int columnNo)
     {
         return Object.FindObjectsOfType<BaseObjectTileController>().Single(t => t.GridNo == gridNo && t.ColumnNo == columnNo);
@@ -82,6 +95,26 @@ public class MainSceneTests
             Assert.IsType<EventState>(scene.GetCurrentFSMState());
             Assert.False(scene.stateDic.ContainsKey(GameState.Clear));
             Assert.True(Play.Live<Area1EventController>().isActiveAndEnabled);
+        }
+    }
+
+    [Fact]
+    public void RubbleNeedingMoreDrillPowerOpensItsPopupAndCostsNothing()
+    {
+        using (var play = new Play())
+        {
+            OpeningEventSeen();
+            play.Do("scene MainScene", "tap 5 11", "wait 2", "tap 5 12", "wait 2");
+            PlayThroughEvent(play);
+            Assert.IsType<GamePlayState>(Play.Live<MainSceneController>().GetCurrentFSMState());
+            Assert.True(Tile(5, 13).IsObject());
+
+            var screen = play.Do("tap 5 13", "wait 2", "show");
+            Assert.True(Tile(5, 13).IsObject());
+            Assert.Contains("popup: DisableToCleanPopupController", screen);
+            Assert.Contains("必要なドリルパワー：<color=#FDAAED>2</color>", screen);
+            Assert.Contains("expText: 2/10", screen);
+            Assert.Contains("moneyText: 10", screen);
         }
     }
 }
