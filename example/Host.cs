@@ -123,7 +123,7 @@ public static class Host
     {
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
         {
-            if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text))
+            if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text) && OnScreen(text.transform))
             {
                 output.WriteLine(PathOf(text.transform) + ": " + text.text.Replace("\n", " / "));
             }
@@ -153,6 +153,19 @@ public static class Host
             }
         }
         return open;
+    }
+
+    // Not inside a panel shrunk to nothing (a closed popup).
+    static bool OnScreen(Transform transform)
+    {
+        for (var t = transform; t != null; t = t.parent)
+        {
+            if (t.localScale.x == 0f || t.localScale.y == 0f)
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     static string PathOf(Transform transform)

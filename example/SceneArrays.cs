@@ -292,6 +292,6 @@ public static partial class Scenes
     [Serializable]
     class SpriteHolder
     {
-        public Sprite sprite;
+        public Sprite sprite = null;
     }
 }
