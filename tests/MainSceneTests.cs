@@ -117,4 +117,25 @@ public class MainSceneTests
             Assert.Contains("moneyText: 10", screen);
         }
     }
+
+    [Fact]
+    public void LevelUpIsQueuedShownAndOfflineGoesStraightBackToPlay()
+    {
+        using (var play = new Play())
+        {
+            OpeningEventSeen();
+            play.Do("scene MainScene");
+            var scene = Play.Live<MainSceneController>();
+            UserDataManager.Instance.UpdateExp(10);
+
+            var screen = play.Do("wait 6", "show");
+            Assert.IsType<LevelUpState>(scene.GetCurrentFSMState());
+            Assert.Contains("currentLevelText: レベル「2」になりました", screen);
+            Assert.Contains("popup: LevelUpPopupController", screen);
+
+            play.Do("call LevelUpPopupController.OnClickClose", "wait 1");
+            Assert.IsType<GamePlayState>(scene.GetCurrentFSMState());
+            Assert.Empty(scene.stateDic);
+        }
+    }
 }
