@@ -61,14 +61,18 @@ public static class Host
                     break;
             }
         }
+        catch (TargetInvocationException e)
+        {
+            // the game's own exception: reported and the game goes on, as in Unity
+            output.WriteLine("exception: " + e.InnerException);
+        }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
         {
             output.WriteLine("bad command: " + line + " (" + e.Message + ")");
         }
         catch (Exception e)
         {
-            // the game's own exception: reported and the game goes on, as in Unity
-            output.WriteLine("exception: " + (e is TargetInvocationException ? e.InnerException : e));
+            output.WriteLine("exception: " + e);
         }
         return true;
     }
@@ -115,7 +119,15 @@ public static class Host
         {
             throw new ArgumentException("no tile at " + gridNo + " " + columnNo);
         }
-        tile.OnClick();
+        try
+        {
+            tile.OnClick();
+        }
+        catch (Exception e)
+        {
+            // the game's own exception, told apart from a mistyped command as for call
+            throw new TargetInvocationException(e);
+        }
     }
 
     /// <summary>Prints the active texts on screen (path: text) and the open popups.</summary>
@@ -147,7 +159,7 @@ public static class Host
             }
             var panelField = type.GetField("panel", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             var panel = panelField?.GetValue(behaviour) as Transform ?? behaviour.transform;
-            if (panel.localScale.x > 0f && panel.gameObject.activeInHierarchy)
+            if (OnScreen(panel) && panel.gameObject.activeInHierarchy)
             {
                 open.Add(type.Name);
             }

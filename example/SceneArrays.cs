@@ -12,7 +12,6 @@ public static partial class Scenes
     static void WireMainSceneArrays(MainSceneController scene)
     {
         var ui = scene.uiController;
-        WireTilePrefabs(scene.tileMapManager);
 
         // GameUIController.Start writes the bomb messages into Texts on these objects.
         ui.bombModeSelectTile.AddComponent<Text>();
@@ -177,7 +176,6 @@ public static partial class Scenes
         BuildMap(scene);
         scene.uiController = Child<MapEditUIController>(root, "MapEditUI");
         EngineHost.Wire(root);
-        WireTilePrefabs(scene.tileMapManager);
         var ui = scene.uiController;
 
         // A scroll per object kind: child 0 holds the buttons, child 1 is the kind's name.

@@ -68,6 +68,7 @@ public static partial class Scenes
         scene.tileMapManager.mapEditObjectTilePrefab = Prefab<MapEditObjectTileController>("MapEditObjectTile").gameObject;
         scene.pinchScalingManager = Child<PinchScalingManager>(scene.gameObject, "PinchScaling");
         scene.pinchScalingManager.target = content.transform;
+        WireTilePrefabs(scene.tileMapManager);
     }
 
     // Every popup panel starts hidden at scale zero.
