@@ -4,45 +4,20 @@ using Xunit;
 
 public class MainSceneTests
 {
-    // The area's opening event has been seen, so the map takes taps at once.
-    static void OpeningEventSeen()
-    {
-        UserDataManager.Instance.UpdatePastEventList(101);
-        UserDataManager.Instance.SaveUserData();
-    }
-
-    // Taps through an event's talk, then closes its tutorials.
-    static void PlayThroughEvent(Play play)
-    {
-        for (var i = 0; i < 80; i++)
-        {
-            play.Do("call GameEventController.OnClickNextMessage", "wait 1");
-        }
-        for (var i = 0; i < 4; i++)
-        {
-            play.Do("call GameEventController.OnClickCloseTutorial", "wait 1");
-        }
-    }
-
-    static BaseObjectTileController Tile(int gridNo, int columnNo)
-    {
-        return Object.FindObjectsOfType<BaseObjectTileController>().Single(t => t.GridNo == gridNo && t.ColumnNo == columnNo);
-    }
-
     [Fact]
     public void MapLoadsFromTheMasterThenFromTheSavedMapWithTheStatusPanelFromTheUserData()
     {
         using (var play = new Play())
         {
-            OpeningEventSeen();
+            Play.OpeningEventSeen();
             var screen = play.Do("scene MainScene", "show");
             Assert.Contains("levelText: Lv.1", screen);
             Assert.Contains("currentBatteryText: 50", screen);
             Assert.Contains("moneyText: 0", screen);
-            Assert.True(Tile(6, 11).IsObject());
+            Assert.True(Play.Tile(6, 11).IsObject());
 
             screen = play.Do("tap 6 11", "wait 3", "show");
-            Assert.False(Tile(6, 11).IsObject());
+            Assert.False(Play.Tile(6, 11).IsObject());
             Assert.Contains("expText: 1/10", screen);
             Assert.Contains("currentBatteryText: 49", screen);
             Assert.Contains("moneyText: 5", screen);
@@ -50,8 +25,8 @@ public class MainSceneTests
             play.Do("quit");
             play.Start();
             screen = play.Do("scene MainScene", "show");
-            Assert.False(Tile(6, 11).IsObject());
-            Assert.True(Tile(6, 13).IsObject());
+            Assert.False(Play.Tile(6, 11).IsObject());
+            Assert.True(Play.Tile(6, 13).IsObject());
             Assert.Contains("moneyText: 5", screen);
         }
     }
@@ -61,18 +36,18 @@ public class MainSceneTests
     {
         using (var play = new Play())
         {
-            OpeningEventSeen();
+            Play.OpeningEventSeen();
             play.Do("scene MainScene", "tap 6 11", "wait 3");
             play.Start();
             Assert.False(UserDataManager.Instance.ExistPastEventId(101));
 
-            OpeningEventSeen();
+            Play.OpeningEventSeen();
             play.Do("scene MainScene", "tap 6 11", "wait 3");
             EngineHost.Pause(true);
             play.Start();
             play.Do("scene MainScene");
             Assert.True(UserDataManager.Instance.ExistPastEventId(101));
-            Assert.False(Tile(6, 11).IsObject());
+            Assert.False(Play.Tile(6, 11).IsObject());
         }
     }
 
@@ -81,7 +56,7 @@ public class MainSceneTests
     {
         using (var play = new Play())
         {
-            OpeningEventSeen();
+            Play.OpeningEventSeen();
             play.Do("scene MainScene");
             var scene = Play.Live<MainSceneController>();
             scene.AddState(GameState.Clear, new object[] { "mapName", "荒野", "newMapId", 2 });
@@ -103,14 +78,14 @@ public class MainSceneTests
     {
         using (var play = new Play())
         {
-            OpeningEventSeen();
+            Play.OpeningEventSeen();
             play.Do("scene MainScene", "tap 5 11", "wait 2", "tap 5 12", "wait 2");
-            PlayThroughEvent(play);
+            Play.PlayThroughEvent(play);
             Assert.IsType<GamePlayState>(Play.Live<MainSceneController>().GetCurrentFSMState());
-            Assert.True(Tile(5, 13).IsObject());
+            Assert.True(Play.Tile(5, 13).IsObject());
 
             var screen = play.Do("tap 5 13", "wait 2", "show");
-            Assert.True(Tile(5, 13).IsObject());
+            Assert.True(Play.Tile(5, 13).IsObject());
             Assert.Contains("popup: DisableToCleanPopupController", screen);
             Assert.Contains("必要なドリルパワー：<color=#FDAAED>2</color>", screen);
             Assert.Contains("expText: 2/10", screen);
@@ -123,7 +98,7 @@ public class MainSceneTests
     {
         using (var play = new Play())
         {
-            OpeningEventSeen();
+            Play.OpeningEventSeen();
             play.Do("scene MainScene");
             var scene = Play.Live<MainSceneController>();
             UserDataManager.Instance.UpdateExp(10);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,6 +35,31 @@ public sealed class Play : IDisposable
     public static T Live<T>() where T : UnityEngine.Object
     {
         return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+    }
+
+    // The area's opening event has been seen, so the map takes taps at once.
+    public static void OpeningEventSeen()
+    {
+        UserDataManager.Instance.UpdatePastEventList(101);
+        UserDataManager.Instance.SaveUserData();
+    }
+
+    // Taps through an event's talk, then closes its tutorials.
+    public static void PlayThroughEvent(Play play)
+    {
+        for (var i = 0; i < 80; i++)
+        {
+            play.Do("call GameEventController.OnClickNextMessage", "wait 1");
+        }
+        for (var i = 0; i < 4; i++)
+        {
+            play.Do("call GameEventController.OnClickCloseTutorial", "wait 1");
+        }
+    }
+
+    public static BaseObjectTileController Tile(int gridNo, int columnNo)
+    {
+        return UnityEngine.Object.FindObjectsOfType<BaseObjectTileController>().Single(t => t.GridNo == gridNo && t.ColumnNo == columnNo);
     }
 
     public void Dispose()
