@@ -81,7 +81,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void RubbleNeedingMoreDrillPowerOpensItsPopupAndCostsNothing()
+    public void RubbleNeedingMoreDrillPowerOrAPartOpensItsPopupWhichLeadsHome()
     {
         using (var play = new Play())
         {
@@ -97,6 +97,15 @@ public class MainSceneTests
             Assert.Contains("必要なドリルパワー：<color=#FDAAED>2</color>", screen);
             Assert.Contains("expText: 2/10", screen);
             Assert.Contains("moneyText: 10", screen);
+
+            play.Do("call DisableToCleanPopupController.OnClickNegative", "wait 1", "tap 6 11", "tap 6 13", "tap 6 15", "wait 2");
+            screen = play.Do("tap 5 16", "wait 2", "show");
+            Assert.True(Play.Tile(5, 16).IsObject());
+            Assert.Contains("popup: DisableToCleanPopupController", screen);
+            Assert.Contains("partsName: ？？？", screen);
+
+            play.Do("call DisableToCleanPopupController.OnClickPositive", "wait 3");
+            Assert.NotNull(Play.Live<HomeSceneController>());
         }
     }
 
