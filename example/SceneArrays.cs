@@ -199,6 +199,14 @@ public static partial class Scenes
         ui.selectedObjectImage.transform.SetParent(ui.editOptionPanel.transform, false);
         ui.selecedObjectIdText.transform.SetParent(ui.editOptionPanel.transform, false);
         ui.totalRubbleCountText.transform.SetParent(ui.totalRubbleCountPanel.transform, false);
+        // The object palette lives in the edit mode panel; each id field in the panel of its mode.
+        ui.mapObjectScrollParent.SetParent(ui.editModePanel, false);
+        ui.splitMapIdInputField.transform.SetParent(ui.connectionPanel.transform, false);
+        ui.loadSplitMapIdInputField.transform.SetParent(ui.loadSplitMapPanel.transform, false);
+        // A tile's value shows on its status image (a clear one for a sub id), hidden until a mode shows it.
+        var tile = scene.tileMapManager.mapEditObjectTilePrefab.GetComponent<MapEditObjectTileController>();
+        tile.valueText.transform.SetParent(tile.statusImage.transform, false);
+        tile.statusImage.gameObject.SetActive(false);
         foreach (var closed in new[] { ui.popup, ui.doneButtonSet, ui.confirmButtonSet, ui.totalRubbleCountPanel })
         {
             closed.SetActive(false);

@@ -30,6 +30,8 @@ namespace UnityEngine
                 }
                 return assetsPath;
             }
+            // ホストが別の場所を指せる (テストは一時的な写しを指す)
+            set { assetsPath = value; }
         }
 
         // ホストが決める (設定されるまで null)
