@@ -23,6 +23,10 @@ public static partial class Scenes
         ui.adButtonEnable.transform.SetParent(ui.adButtonObject.transform, false);
         ui.adButtonDisable.transform.SetParent(ui.adButtonObject.transform, false);
         ui.adCoolTimeText.transform.SetParent(ui.adButtonDisable.transform, false);
+        Label(ui.adButtonEnable, "広告");
+        // The ad popup turns on the scene's loading indicator; the ad's callbacks turn it off.
+        ui.rewardAdPopupController.loadingIndicator = scene.loadingIndicator;
+        scene.loadingIndicator.SetActive(false);
         // The clear and level-up effects grow from nothing (DOScale to one).
         foreach (var (effect, holder) in new[] { (ui.mapClearEffect, ui.mapClearObject), (ui.levelUpEffect, ui.levelUpObject) })
         {
@@ -146,12 +150,21 @@ public static partial class Scenes
 
         // Options: a frame per Language, a button pair per movie (opening, endings A to C), the movies.
         var option = ui.optionPopupController;
+        // Each volume slider tells the menu which one moved; the buttons carry their labels.
+        option.bgmSlide.onValueChanged.AddListener(v => option.OnValueChange(true));
+        option.seSlider.onValueChanged.AddListener(v => option.OnValueChange(false));
+        Label(option.giftButton, "プレゼント");
         var language = option.languagePopup;
         language.currentLanguageFrames = Many(language.panel.gameObject, "Frame", Enum.GetValues(typeof(Language)).Length);
         Array.ForEach(language.currentLanguageFrames, f => f.SetActive(false));
         var movies = option.moviePopup;
         movies.disableButtons = Many(movies.panel.gameObject, "DisableButton", 4);
         movies.activeButtons = Many(movies.panel.gameObject, "ActiveButton", 4);
+        var names = new[] { "ビギニングムービー", "エンディングムービーA", "エンディングムービーB", "エンディングムービーC" };
+        for (var i = 0; i < names.Length; i++)
+        {
+            Label(movies.activeButtons[i], names[i]);
+        }
         var player = movies.moviePlayer;
         player.moviePrefabs = Many(player.panel.gameObject, "Movie", 4);
         player.moviePrefabs[0].AddComponent<OpeningMovieController>();
