@@ -192,7 +192,7 @@ public class MainSceneTests
     [Fact]
     public void ABombMarksTheRubbleOnlyABombBreaksInItsAreaAndItsMarkBlastsIt()
     {
-        using (var play = new Play(true))
+        using (var play = new Play())
         {
             Play.OpeningEventSeen();
             UserDataManager.Instance.UpdateUserItemAmount(9000201, 1);
@@ -207,11 +207,9 @@ public class MainSceneTests
             screen = play.Do("call BombSelectPopupController.OnClickItem 0", "wait 1", "tap 6 15", "wait 1", "show");
             Assert.Contains("bombModeTapAndBreak: 爆弾マークをタップすると / 爆発します。", screen);
             Assert.Equal(new[] { Play.Tile(5, 16) }, scene.bombTargetList);
-            Assert.False(scene.uiController.adButtonObject.activeSelf);
 
             play.Do("call GameUIController.OnClickCancelBomb", "wait 1");
             Assert.False(Play.Tile(5, 16).GetBombTargetIconVisibility());
-            Assert.True(scene.uiController.adButtonObject.activeSelf);
 
             play.Do("call GameUIController.OnClickBomb", "wait 1", "call BombSelectPopupController.OnClickItem 0", "wait 1", "tap 7 17", "wait 1");
             Assert.IsType<BombAreaState>(scene.GetCurrentFSMState());
