@@ -85,8 +85,10 @@ public static class Host
         {
             throw new ArgumentException("expected TYPE.METHOD");
         }
-        var type = FindType(target.Substring(0, dot));
-        var component = UnityEngine.Object.FindObjectOfType(type);
+        // TYPE#N: the Nth live component of the type (in scene order), as a tap on one of several
+        var hash = target.IndexOf('#');
+        var type = FindType(target.Substring(0, hash < 0 ? dot : hash));
+        var component = UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(hash < 0 ? 0 : int.Parse(target.Substring(hash + 1, dot - hash - 1)));
         if (component == null)
         {
             throw new ArgumentException("no live " + type.Name);

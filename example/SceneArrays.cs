@@ -109,8 +109,39 @@ public static partial class Scenes
         var buttons = Many(root, "MenuButton", Enum.GetValues(typeof(HomeSceneController.MenuIndex)).Length);
         scene.buttonTexts = buttons.Select(b => Child<Text>(b, "Label")).ToArray();
         scene.uiController.animationIconArray = buttons.Select(b => b.transform).ToArray();
+        scene.pandoraButton = buttons[(int)HomeSceneController.MenuIndex.PandoraParts];
         EngineHost.Wire(root);
         var ui = scene.uiController;
+
+        // The badges sit on their buttons (the unchecked count inside its badge), labelled in place of their pictures.
+        foreach (var (badge, button, label) in new[] { (scene.mcPartsButtonBadge, 0, "NEW"), (scene.pandoraButtonBadge, 4, "NEW"),
+            (scene.itemCreateButtonBadge, 2, null), (scene.itemCreateCompleteBadge, 2, "完了") })
+        {
+            badge.transform.SetParent(buttons[button].transform, false);
+            if (label != null)
+            {
+                Label(badge, label);
+            }
+        }
+        scene.itemCreateBadgeValue.transform.SetParent(scene.itemCreateButtonBadge.transform, false);
+        // Each info row's next level lives in the part shown when a blueprint is held.
+        foreach (var info in new[] { ui.mcPartsPopupController.batteryInfoController, ui.mcPartsPopupController.drillInfoController })
+        {
+            info.nextLevelText.transform.SetParent(info.nextInfoObject.transform, false);
+        }
+        // The item creation menus: each text set lives in the part it belongs to, shown as the menu opens.
+        foreach (var menu in new[] { ui.itemNormalCreatePopupController, ui.itemRapidCreatePopupController })
+        {
+            foreach (var (texts, holder) in new (object, GameObject)[] { (menu.normalMenuTexts, menu.normalCreateObject),
+                (menu.rapidMenuTexts, menu.rapidCreateObject), (menu.creatingMenuTexts, menu.creatingItemObject) })
+            {
+                foreach (var text in texts.GetType().GetFields().Select(f => f.GetValue(texts)).OfType<Text>())
+                {
+                    text.transform.SetParent(holder.transform, false);
+                }
+                holder.SetActive(false);
+            }
+        }
 
         // Parts: one entry per MCPartsInfoController.PartsType; the battery and the drill rows.
         var parts = ui.mcPartsPopupController;
@@ -158,6 +189,12 @@ public static partial class Scenes
         Array.ForEach(player.moviePrefabs, m => m.SetActive(false));
 
         EngineHost.Wire(root);
+        // A Pandora part's new mark shows on the part it marks.
+        foreach (var info in pandora.partsInfoArray)
+        {
+            info.newMark.transform.SetParent(info.activeBg.transform, false);
+            Label(info.newMark, "NEW");
+        }
         SharePopupController(root, ui.popupController);
         foreach (var popup in new MonoBehaviour[] { parts, parts.createPanelController, pandora, result, option, language, movies, player,
             ui.itemNormalCreatePopupController, ui.itemRapidCreatePopupController,
