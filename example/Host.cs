@@ -85,8 +85,10 @@ public static class Host
         {
             throw new ArgumentException("expected TYPE.METHOD");
         }
-        var type = FindType(target.Substring(0, dot));
-        var component = UnityEngine.Object.FindObjectOfType(type);
+        // TYPE#N: the Nth live one (from 0), as a tap picks one of several buttons
+        var name = target.Substring(0, dot).Split('#');
+        var type = FindType(name[0]);
+        var component = UnityEngine.Object.FindObjectsOfType(type).ElementAtOrDefault(name.Length > 1 ? int.Parse(name[1]) : 0);
         if (component == null)
         {
             throw new ArgumentException("no live " + type.Name);

@@ -40,6 +40,16 @@ public static partial class Scenes
             effect.gameObject.AddComponent<Image>();
         }
         city.qrGroup.InitResultAnimation();
+        // The texts live in their panels and groups; the disabled give button (too few items) holds its
+        // own label.
+        TextsUnder(city, city.questPanel);
+        Under(city.noQuestObject.transform, city.noQuestText, city.leftTimeText);
+        Under(city.questPanel, city.noQuestObject.transform, city.nqGroup.questObject.transform, city.dqGroup.questObject.transform);
+        TextsUnder(city.nqGroup, city.nqGroup.questObject.transform);
+        TextsUnder(city.dqGroup, city.dqGroup.questObject.transform);
+        TextsUnder(city.qrGroup, city.resultPanel);
+        Under(city.nqGroup.questObject.transform, city.nqGroup.disableButton.transform);
+        Under(city.nqGroup.disableButton.transform, city.nqGroup.disableButtonText);
         Hide(city.questPanel);
         Hide(city.resultPanel);
         city.userItemPopupController.detailObject.SetActive(false);
@@ -53,6 +63,13 @@ public static partial class Scenes
         ruin.emptyIcons = Many<Image>(ruin.panel.gameObject, "EmptyIcon", 3);
         ruin.ruinImages = Enumerable.Range(1, 6).Select(id => Placeholder("Ruin" + id)).ToArray();
         ruin.resultGroup.items = Many<RuinResultItemController>(ruin.resultPanel.gameObject, "ResultItem", 10);
+        // The texts live in their panels; a dig or charge button's state holds its label.
+        TextsUnder(ruin, ruin.panel);
+        TextsUnder(ruin.resultGroup, ruin.resultPanel);
+        Under(ruin.chargeButtonDisableObject.transform, ruin.disableChargeButtonText);
+        Under(ruin.digEnableObject.transform, ruin.enableDigButtonText);
+        Under(ruin.digDisableObject.transform, ruin.disableDigButtonText);
+        Under(ruin.panel, ruin.chargeButtonDisableObject.transform, ruin.digEnableObject.transform, ruin.digDisableObject.transform);
         Hide(ruin.resultPanel);
 
         // Four treasure items (the treasure data holds up to 2); the level-up reward list stops at 2;
@@ -74,9 +91,11 @@ public static partial class Scenes
         bomb.itemAmountTexts = bombs.Select(o => Child<Text>(o, "Amount")).ToArray();
         bomb.itemAreaTexts = bombs.Select(o => Child<Text>(o, "Area")).ToArray();
 
-        // Vending machine: one slot per GameSettings.VENDING_MACHINE_ITEM_ARRAY item.
+        // Vending machine: one slot per GameSettings.VENDING_MACHINE_ITEM_ARRAY item; the disabled buy button
+        // (a cost the player cannot pay) holds its own label.
         var vending = ui.vendingMachineMenuPopupController;
         vending.itemSlotArray = Many<VendingMachineSlotController>(vending.panel.gameObject, "Slot", GameSettings.VENDING_MACHINE_ITEM_ARRAY.Length);
+        Under(vending.purchasePopupController.disableButton.transform, vending.purchasePopupController.disableButtonText);
 
         // Map select: one entry per area (its Update indexes [currentMap - 1]), an open and a closed
         // picture per area; closed until the map button opens it.
@@ -273,6 +292,26 @@ public static partial class Scenes
         list.itemListRowPrefab = row.gameObject;
         Hide(list.listPanel);
         list.gameObject.SetActive(false);
+    }
+
+    // The texts of a UI group live in its panel.
+    static void TextsUnder(object group, Transform panel)
+    {
+        foreach (var field in group.GetType().GetFields())
+        {
+            if (field.GetValue(group) is Text text)
+            {
+                text.transform.SetParent(panel, false);
+            }
+        }
+    }
+
+    static void Under(Transform parent, params Component[] parts)
+    {
+        foreach (var part in parts)
+        {
+            part.transform.SetParent(parent, false);
+        }
     }
 
     static void Hide(Transform panel)

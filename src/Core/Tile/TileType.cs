@@ -15,9 +15,9 @@ public enum TileType
     /// <summary>到達できて、壊せるオブジェクトがある</summary>
     Breakable,
 
-    /// <summary>進入禁止</summary>
-    NoEntry,
+    /// <summary>進入禁止（マップデータでは4）</summary>
+    NoEntry = 4,
 
-    /// <summary>スタート地点</summary>
-    StartPoint
+    /// <summary>スタート地点（マップデータでは5）</summary>
+    StartPoint = 5
 }
