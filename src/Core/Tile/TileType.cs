@@ -15,8 +15,8 @@ public enum TileType
     /// <summary>到達できて、壊せるオブジェクトがある</summary>
     Breakable,
 
-    /// <summary>進入禁止</summary>
-    NoEntry,
+    /// <summary>進入禁止（マップデータの値は4、スタート地点は5）</summary>
+    NoEntry = 4,
 
     /// <summary>スタート地点</summary>
     StartPoint
