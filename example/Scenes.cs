@@ -52,6 +52,7 @@ public static partial class Scenes
         EngineHost.Wire(root);
         area6.uiGroup690.endingObjects = Many(area6.gameObject, "Ending", 4);
         area6.uiGroup690.triangleControllers = Many<EventMessageTriangleController>(area6.gameObject, "Triangle", 4);
+        WireEventWindows(events);
         WireMainSceneArrays(scene);
         HidePopups(root);
     }
