@@ -158,10 +158,7 @@ public static partial class Scenes
             foreach (var (texts, holder) in new (object, GameObject)[] { (menu.normalMenuTexts, menu.normalCreateObject),
                 (menu.rapidMenuTexts, menu.rapidCreateObject), (menu.creatingMenuTexts, menu.creatingItemObject) })
             {
-                foreach (var text in texts.GetType().GetFields().Select(f => f.GetValue(texts)).OfType<Text>())
-                {
-                    text.transform.SetParent(holder.transform, false);
-                }
+                TextsUnder(texts, holder.transform);
                 holder.SetActive(false);
             }
         }
