@@ -100,6 +100,9 @@ public static partial class Scenes
         var vending = ui.vendingMachineMenuPopupController;
         vending.itemSlotArray = Many<VendingMachineSlotController>(vending.panel.gameObject, "Slot", GameSettings.VENDING_MACHINE_ITEM_ARRAY.Length);
         Under(vending.purchasePopupController.disableButton.transform, vending.purchasePopupController.disableButtonText);
+        // The battery popup's ad label sits on its button; the cannot-clean popup's power line in its area.
+        Under(ui.batteryRecoverPopupController.adButton.transform, ui.batteryRecoverPopupController.adButtonText);
+        Under(ui.diableToCleanPopupController.message3Area.transform, ui.diableToCleanPopupController.message3);
 
         // Map select: one entry per area (its Update indexes [currentMap - 1]), an open and a closed
         // picture per area; closed until the map button opens it.

@@ -103,6 +103,7 @@ public class MainSceneTests
             Assert.True(Play.Tile(5, 16).IsObject());
             Assert.Contains("popup: DisableToCleanPopupController", screen);
             Assert.Contains("partsName: ？？？", screen);
+            Assert.DoesNotContain("message3", screen);
 
             play.Do("call DisableToCleanPopupController.OnClickPositive", "wait 3");
             Assert.NotNull(Play.Live<HomeSceneController>());
@@ -157,6 +158,7 @@ public class MainSceneTests
             var screen = play.Do("tap 6 11", "wait 1", "show");
             Assert.True(Play.Tile(6, 11).IsObject());
             Assert.Contains("popup: BatteryRecoverPopupController", screen);
+            Assert.DoesNotContain("adButtonText", screen);
 
             screen = play.Do("call BatteryRecoverPopupController.OnClickPositive", "wait 1", "show");
             Assert.Contains("popupControllre/Panel0/message: 所持数が足りません", screen);

@@ -135,6 +135,15 @@ public class MapEditTests : IDisposable
         Assert.Equal(41, Tile(2, 2).ObjectBaseId);
         Assert.Contains("popupMessage: テスト用Mapを削除しました。", Data("CityMapEditSceneController", "OnClickDeleteMapData"));
         Assert.Equal(0, Tile(2, 2).ObjectBaseId);
+
+        // An owner loaded from the file parts from all its subs when one of them is unconnected.
+        play.Do("call CityMapEditSceneController.OnClickPanelButton 2", "wait 0.2", "call CityMapEditSceneController.OnClickConnectionButton",
+            "wait 0.2", "tap 0 0", "tap 0 1", "tap 1 0", "tap 1 1", "call CityMapEditSceneController.OnClickConnectionEndButton");
+        Data("CityMapEditSceneController", "OnClickSaveMapData");
+        play.Do("scene CityMapEditScene", "wait 0.2", "call CityMapEditSceneController.OnClickSwitchObjectLayerVisibility",
+            "call CityMapEditSceneController.OnClickPanelButton 2", "wait 0.2", "call CityMapEditSceneController.OnClickUnconnectionButton",
+            "wait 0.2", "tap 1 0", "call CityMapEditSceneController.OnClickUnconnectionEndButton");
+        Assert.All(new[] { Tile(0, 0), Tile(0, 1), Tile(1, 1) }, t => Assert.Equal(ConnectionType.None, t.ObjectBaseConnectionType));
     }
 
     [Fact]

@@ -263,6 +263,25 @@ public class MapObjectTests
     }
 
     [Fact]
+    public void FirstVendingMachineInArea4SellsThePandoraPartForStonesThenLeaves()
+    {
+        using (var play = new Play())
+        {
+            User.UpdatePastEventList(401);
+            User.UpdateUserItemAmount((int)ItemId.Stone, 25);
+            StoryEventTests.Enter(play, 4);
+            play.Do("tap 35 13", "wait 1", "call VendingMachineSlotController#4.OnClickSlot", "wait 0.5");
+            Assert.Contains("costText: 交換コスト：石 x20", play.Do("show"));
+            play.Do("call VendingMachineItemPurchasePopupController.OnClickPositive", "wait 1", "call PopupController.OnClickClose",
+                "wait 0.5", "call VendingMachineMenuPopupController.OnClickClose", "wait 2");
+            Assert.Equal(5, User.GetItemAmount((int)ItemId.Stone));
+            Assert.NotNull(User.GetPandoraPartsData(GameSettings.LAST_HOPE_ID));
+            Assert.False(User.GetUserVendingMachineData().alreadyAppear);
+            Assert.False(Play.Tile(35, 13).IsObjectBase());
+        }
+    }
+
+    [Fact]
     public void PandoraPartsTapStartsEvent603WhoseEndMeetsArea6sClearCondition()
     {
         using (var play = new Play())

@@ -186,7 +186,7 @@ public class StoryEventTests
 
     // Enters an area through the map button, as a player who has cleared the areas before it (their
     // events seen, the map edge that leads into it reached).
-    static void Enter(Play play, int area)
+    internal static void Enter(Play play, int area)
     {
         var user = UserDataManager.Instance;
         foreach (var eventId in new[] { 102, 103, 104 })

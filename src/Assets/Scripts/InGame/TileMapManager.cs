@@ -1176,6 +1176,11 @@ public class TileMapManager : MonoBehaviour
                 objectTileList.Add(objectTile);
             }
         }
+
+        foreach (var owner in objectTileList.Where(o => o.ObjectBaseConnectionType == ConnectionType.Owner))
+        {
+            owner.SetSubObjectBaseList(GetSubObjectBaseTileList(owner));
+        }
     }
 
     public void OnClickObjectTile(BaseObjectTileController objectTile)
