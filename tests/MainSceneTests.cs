@@ -131,6 +131,11 @@ public class MainSceneTests
             play.Do("call LevelUpPopupController.OnClickClose", "wait 1");
             Assert.IsType<GamePlayState>(scene.GetCurrentFSMState());
             Assert.Empty(scene.stateDic);
+
+            // A second level up in the same scene grows its effect from nothing again.
+            UserDataManager.Instance.UpdateExp(20);
+            play.Do("wait 0.5");
+            Assert.InRange(Play.Live<GameUIController>().levelUpEffect.localScale.x, 0.01f, 1f);
         }
     }
 

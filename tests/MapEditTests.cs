@@ -105,6 +105,11 @@ public class MapEditTests : IDisposable
         Assert.Equal(ConnectionType.Owner, Tile(3, 4).ObjectConnectionType);
         Assert.Equal(7, Tile(4, 4).SplitMapId);
         Assert.Equal(1, Tile(12, 12).Height);
+        // A save after unconnection keeps no split map on the parted tiles.
+        play.Do("call MapEditSceneController.OnClickPanelButton 2", "wait 0.2", "call MapEditSceneController.OnClickUnconnectionButton",
+            "wait 0.2", "tap 4 4", "call MapEditSceneController.OnClickUnconnectionEndButton");
+        Data("MapEditSceneController", "OnClickSaveMapData");
+        Assert.DoesNotContain("\"splitMapId\":7", File.ReadAllText(Saved("Map")));
 
         play.Do("call MapEditSceneController.OnClickPanelButton 1", "wait 0.2", "call MapEditSceneController.OnClickDeleteMapData", "wait 0.2",
             "call MapEditUIController.OnClickYes", "wait 0.2");
@@ -164,6 +169,9 @@ public class MapEditTests : IDisposable
             "wait 0.2", "tap 3 3", "wait 0.2", "show", "call MapEditUIController.OnClickOk", "wait 0.2");
         Assert.Contains("popupMessage: エラー / 分裂マップのIDが０はダメ！", screen);
         Assert.Equal(0, Tile(3, 3).ObjectId);
+        // An id with no saved split map is refused too.
+        screen = play.Do("call UI.InputField.set_text 9", "tap 3 3", "wait 0.2", "show", "call MapEditUIController.OnClickOk", "wait 0.2");
+        Assert.Contains("popupMessage: エラー", screen);
         play.Do("call UI.InputField.set_text 1", "tap 3 3", "call SplitMapEditSceneController.OnClickLoadSplitMapEnd");
         Assert.Equal(new[] { 11, 12, 13, 11 }, new[] { Tile(3, 3).ObjectId, Tile(3, 4).ObjectId, Tile(4, 3).ObjectId, Tile(4, 4).ObjectId });
 

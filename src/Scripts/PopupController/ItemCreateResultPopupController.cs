@@ -130,6 +130,7 @@ public class ItemCreateResultPopupController : MonoBehaviour
             {
                 Destroy(row);
             }
+            itemListRows.Clear();
 
             listPanel.gameObject.SetActive(false);
             gameObject.SetActive(false);

@@ -506,6 +506,7 @@ public class CityMenuPopupController : MonoBehaviour
     }
 }
 
+[System.Serializable]
 public class QuestUIGroup
 {
     public GameObject questObject;

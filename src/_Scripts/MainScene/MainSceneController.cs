@@ -344,6 +344,10 @@ public class MainSceneController : BaseMainSceneController
                 uiController.ShowRuinResultPopup(resultItems, 0, OnCloseRuinResult);
             }
         }
+        else
+        {
+            OnCloseRuinResult();
+        }
 
         if (ruinLevelUp)
         {

@@ -31,12 +31,12 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 
     public void PauseBGM()
     {
-        controller.PauseGameBGM();
+        controller.PauseBGM();
     }
 
     public void RestartBGM()
     {
-        controller.RestartGameBGM();
+        controller.RestartBGM();
     }
 
     public void StopBGM()

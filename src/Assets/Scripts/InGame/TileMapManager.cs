@@ -749,14 +749,14 @@ public class TileMapManager : MonoBehaviour
 
         if (mapData != null)
         {
-            int minGridNo = owner.GetSubObjectBaseList().Min(o => o.GridNo);
+            int minGridNo = owner.GetSubObjectBaseList().Select(o => o.GridNo).DefaultIfEmpty(ownerGridNo).Min();
 
             if (minGridNo > ownerGridNo)
             {
                 minGridNo = ownerGridNo;
             }
 
-            int minColumnNo = owner.GetSubObjectBaseList().Min(o => o.ColumnNo);
+            int minColumnNo = owner.GetSubObjectBaseList().Select(o => o.ColumnNo).DefaultIfEmpty(ownerColumnNo).Min();
 
             if (minColumnNo > ownerColumnNo)
             {
@@ -986,10 +986,9 @@ public class TileMapManager : MonoBehaviour
 
     public void LoadSplitObjectTileMap(BaseObjectTileController objectTile, int splitMapId, Action<BaseObjectTileController> successCallback, Action failedCallback)
     {
-        if (splitMapId > 0)
+        var mapData = splitMapId > 0 ? SingletonMonoBehaviour<MasterDataManager>.Instance.LoadMapMasterData(splitMapId, true) : null;
+        if (mapData != null)
         {
-            var mapData = SingletonMonoBehaviour<MasterDataManager>.Instance.LoadMapMasterData(splitMapId, true);
-
             for (int i = 0; i < mapData.mapGridList.Count; i ++)
             {
                 var mapGrid = mapData.mapGridList[i];

@@ -476,6 +476,7 @@ public class GameUIController : MonoBehaviour {
                 }
             }).OnComplete(() => {
                 this.mapClearObject.SetActive(false);
+                this.mapClearEffect.transform.localScale = Vector3.zero;
 
                 var controller = this.sceneController as MainSceneController;
                 if(controller != null) {
@@ -504,6 +505,7 @@ public class GameUIController : MonoBehaviour {
                 }
             }).OnComplete(() => {
                 this.levelUpObject.SetActive(false);
+                this.levelUpEffect.transform.localScale = Vector3.zero;
 
                 this.ShowLevelUpPopup(rewardItemArray, rewardAmountArray, oldBatteryValue);
             });

@@ -1494,7 +1494,7 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
         while (true)
         {
             latestMapId = UnityEngine.Random.Range(1, GetLatestMapId() + 1);
-            if (latestMapId != userData.userVendingMachineData.currentMap)
+            if (latestMapId != userData.userVendingMachineData.currentMap || GetLatestMapId() == 1)
             {
                 userData.userVendingMachineData.currentMap = latestMapId;
                 break;

@@ -71,6 +71,8 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
 
         interstitialShowCallback = showCallback;
         string adUnitId = UNIT_ID_INTERSTITIAL;
+        if (interstitial != null)
+            interstitial.Destroy();
         interstitial = null;
         interstitial = new InterstitialAd(adUnitId);
 

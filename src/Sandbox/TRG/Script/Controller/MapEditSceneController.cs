@@ -387,12 +387,14 @@ public class MapEditSceneController : BaseMainSceneController
             subTile.InitSplitMapParams();
             subTile.SetObjectConnectedColor();
             UpdateConnectionParams(subTile);
+            UpdateSplitMapParams(subTile);
         }
         // 親タイル
         ownerTile.InitObjectConnectionParams();
         ownerTile.InitSplitMapParams();
         ownerTile.SetObjectConnectedColor();
         UpdateConnectionParams(ownerTile);
+        UpdateSplitMapParams(ownerTile);
     }
 
     /// <summary>オブジェクト台接続解除</summary>
