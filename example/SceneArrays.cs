@@ -65,7 +65,7 @@ public static partial class Scenes
         var ruin = ui.ruinMenuPopupController;
         ruin.items = Many<Image>(ruin.panel.gameObject, "Item", 3);
         ruin.emptyIcons = Many<Image>(ruin.panel.gameObject, "EmptyIcon", 3);
-        ruin.ruinImages = Enumerable.Range(1, 6).Select(id => Placeholder("Ruin" + id)).ToArray();
+        ruin.ruinImages = Enumerable.Range(1, GameSettings.FINAL_MAP_ID).Select(id => Placeholder("Ruin" + id)).ToArray();
         ruin.resultGroup.items = Many<RuinResultItemController>(ruin.resultPanel.gameObject, "ResultItem", 10);
         // The texts live in their panels; a dig or charge button's state holds its label.
         TextsUnder(ruin, ruin.panel);
@@ -107,13 +107,13 @@ public static partial class Scenes
         // Map select: one entry per area (its Update indexes [currentMap - 1]), an open and a closed
         // picture per area; closed until the map button opens it.
         var maps = ui.mapSelectMenuPopupController;
-        maps.mapInformationArray = Many<MapInformationController>(maps.panel.gameObject, "Map", 6);
-        for (var i = 0; i < 6; i++)
+        maps.mapInformationArray = Many<MapInformationController>(maps.panel.gameObject, "Map", GameSettings.FINAL_MAP_ID);
+        for (var i = 0; i < GameSettings.FINAL_MAP_ID; i++)
         {
             maps.mapInformationArray[i].mapId = i + 1;
         }
-        maps.openMapSprites = Enumerable.Range(1, 6).Select(id => Placeholder("OpenMap" + id)).ToArray();
-        maps.closeMapSprites = Enumerable.Range(1, 6).Select(id => Placeholder("CloseMap" + id)).ToArray();
+        maps.openMapSprites = Enumerable.Range(1, GameSettings.FINAL_MAP_ID).Select(id => Placeholder("OpenMap" + id)).ToArray();
+        maps.closeMapSprites = Enumerable.Range(1, GameSettings.FINAL_MAP_ID).Select(id => Placeholder("CloseMap" + id)).ToArray();
 
         EngineHost.Wire(scene.gameObject);
         SharePopupController(scene.gameObject, ui.popupControllre);
@@ -140,8 +140,8 @@ public static partial class Scenes
         var ui = scene.uiController;
 
         // The badges sit on their buttons (the unchecked count inside its badge), labelled in place of their pictures.
-        foreach (var (badge, button, label) in new[] { (scene.mcPartsButtonBadge, 0, "NEW"), (scene.pandoraButtonBadge, 4, "NEW"),
-            (scene.itemCreateButtonBadge, 2, null), (scene.itemCreateCompleteBadge, 2, "完了") })
+        foreach (var (badge, button, label) in new[] { (scene.mcPartsButtonBadge, (int)HomeSceneController.MenuIndex.MCParts, "NEW"), (scene.pandoraButtonBadge, (int)HomeSceneController.MenuIndex.PandoraParts, "NEW"),
+            (scene.itemCreateButtonBadge, (int)HomeSceneController.MenuIndex.ItemNormalCreate, null), (scene.itemCreateCompleteBadge, (int)HomeSceneController.MenuIndex.ItemNormalCreate, "完了") })
         {
             badge.transform.SetParent(buttons[button].transform, false);
             if (label != null)

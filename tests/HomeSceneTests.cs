@@ -69,7 +69,7 @@ public class HomeSceneTests
     {
         using (var play = new Play())
         {
-            Reached(new[] { 102 }, 4010302, 1, 4020302, 1, 4030301, 1, Money, 320);
+            Reached(new[] { 102 }, 4010302, 1, 4020302, 1, GameSettings.PARTS_BRIDGE_BLUEPRINT_ID, 1, Money, 320);
             var screen = play.Do("scene HomeScene", "call HomeSceneController.OnClickMenuButton 0", "wait 1", "show");
             Assert.Contains("batteryInfoController/nextInfoObject/nextLevelText: 2", screen);
             Assert.Contains("drillInfoController/nextInfoObject/nextLevelText: 2", screen);
@@ -92,7 +92,7 @@ public class HomeSceneTests
             Assert.Equal(2, user.GetBatteryLevel());
             Assert.Equal(55, user.GetBatteryRecoverDuration());
             Assert.Equal(2, user.GetPower());
-            Assert.Equal(1, user.GetItemAmount(3030301));
+            Assert.Equal(1, user.GetItemAmount(GameSettings.PARTS_BRIDGE_ID));
             Assert.Equal(320 - 100 - 50 - 150, user.GetMoneyAmount());
         }
     }
@@ -173,7 +173,7 @@ public class HomeSceneTests
                 "call ItemCreateConfirmPopupController.OnClickCreate", "wait 2", "show");
             Assert.True(SoundPlayed("SE_CreateItem"));
             Assert.Equal(4, screen.Split('\n').Count(l => l.Contains("ItemCreateResultRow(Clone)/Element0")));
-            Assert.Equal(2 + 12, user.GetItemAmount(5010101) + user.GetItemAmount(5010201) - 2);
+            Assert.Equal(2 + GameSettings.RAPID_CREATE_AMOUNT, user.GetItemAmount(5010101) + user.GetItemAmount(5010201) - 2);
             Assert.Equal(0, user.GetMoneyAmount());
         }
     }

@@ -125,7 +125,7 @@ public class MainSceneTests
             Assert.Contains("currentLevelText: レベル「2」になりました", screen);
             Assert.Contains("popup: LevelUpPopupController", screen);
             Assert.Equal(52, UserDataManager.Instance.GetMaxBattery());
-            Assert.Equal(1, UserDataManager.Instance.GetItemAmount(2000201));
+            Assert.Equal(1, UserDataManager.Instance.GetItemAmount(GameSettings.BATTERY_PACK_ID));
             Assert.Equal(1, UserDataManager.Instance.GetItemAmount(4010302));
 
             play.Do("call LevelUpPopupController.OnClickClose", "wait 1");
@@ -169,10 +169,10 @@ public class MainSceneTests
             Assert.Contains("popupControllre/Panel0/message: 所持数が足りません", screen);
             Assert.Contains("currentBatteryText: 0", screen);
 
-            UserDataManager.Instance.UpdateUserItemAmount(2000201, 2);
+            UserDataManager.Instance.UpdateUserItemAmount(GameSettings.BATTERY_PACK_ID, 2);
             screen = play.Do("call PopupController.OnClickClose", "tap 6 11", "wait 1", "call BatteryRecoverPopupController.OnClickPositive", "wait 1", "show");
             Assert.Contains("currentBatteryText: 50", screen);
-            Assert.Equal(1, UserDataManager.Instance.GetItemAmount(2000201));
+            Assert.Equal(1, UserDataManager.Instance.GetItemAmount(GameSettings.BATTERY_PACK_ID));
             Assert.True(Play.Tile(6, 11).IsObject());
         }
     }
@@ -202,7 +202,7 @@ public class MainSceneTests
         using (var play = new Play())
         {
             Play.OpeningEventSeen();
-            UserDataManager.Instance.UpdateUserItemAmount(9000201, 1);
+            UserDataManager.Instance.UpdateUserItemAmount(GameSettings.BOMB_1_ID, 1);
             play.Do("scene MainScene", "call GameUIController.OnClickBomb", "wait 1");
             var screen = play.Do("call BombSelectPopupController.OnClickItem 1", "wait 1", "show");
             Assert.Contains("Bomb0/Amount: 1", screen);
@@ -223,7 +223,7 @@ public class MainSceneTests
             play.Do("tap 5 16", "wait 1", "tap 5 16", "wait 3");
             Assert.False(Play.Tile(5, 16).IsObject());
             Assert.True(Play.Tile(6, 15).IsObject());
-            Assert.Equal(0, UserDataManager.Instance.GetItemAmount(9000201));
+            Assert.Equal(0, UserDataManager.Instance.GetItemAmount(GameSettings.BOMB_1_ID));
             Assert.Equal(1, UserDataManager.Instance.GetBreakRubbleCount(1));
             Assert.IsType<GamePlayState>(scene.GetCurrentFSMState());
         }

@@ -17,7 +17,7 @@ public class MasterDataTests
             var rubble = master.GetRubbleData(1, 11);
             Assert.Equal(1, rubble.batteryToClean);
             Assert.Equal(5, rubble.money);
-            Assert.Equal(3040301, master.GetNeededPartsByRubbleType(RubbleType.Frozen));
+            Assert.Equal(GameSettings.PARTS_FROZEN_ID, master.GetNeededPartsByRubbleType(RubbleType.Frozen));
         }
     }
 }

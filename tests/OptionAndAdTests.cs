@@ -28,16 +28,16 @@ public class OptionAndAdTests
             screen = play.Do("call RewardAdPopupController.OnClickPositive", "wait 0.3", "show");
             Assert.Contains("message: 広告情報の取得に失敗しました。", screen);
             Assert.False(ui.rewardAdPopupController.loadingIndicator.activeSelf);
-            Assert.Equal(0, UserDataManager.Instance.GetItemAmount(2000201));
+            Assert.Equal(0, UserDataManager.Instance.GetItemAmount(GameSettings.BATTERY_PACK_ID));
 
             RewardBasedVideoAd.StandInFill(new Reward { Type = "Reward_BatteryPack", Amount = 2 });
             screen = play.Do("call PopupController.OnClickClose", "wait 0.3",
                 "call GameUIController.OnClickAdButton", "wait 0.3", "call RewardAdPopupController.OnClickPositive", "wait 0.3", "show");
-            Assert.Equal(2, UserDataManager.Instance.GetItemAmount(2000201));
+            Assert.Equal(2, UserDataManager.Instance.GetItemAmount(GameSettings.BATTERY_PACK_ID));
             Assert.Contains("popup: PopupController", screen);
             Assert.Contains("Amount: 2", screen);
             Assert.False(ui.rewardAdPopupController.loadingIndicator.activeSelf);
-            Assert.Equal(2, Saved().userItemDataList.Single(i => i.itemId == 2000201).itemAmount);
+            Assert.Equal(2, Saved().userItemDataList.Single(i => i.itemId == GameSettings.BATTERY_PACK_ID).itemAmount);
             Assert.True(DateTime.Parse(Saved().adEnableTime) > DateTime.Now.AddSeconds(GameSettings.REWARD_AD_COOL_TIME - 60));
             Assert.False(ui.adButtonEnable.activeSelf);
             Assert.True(ui.adButtonDisable.activeSelf);
@@ -69,7 +69,7 @@ public class OptionAndAdTests
             play.Do("call BatteryRecoverPopupController.OnClickWatchAd", "wait 0.3");
             Assert.Equal(new[] { "RewardAdPopupController" }, Host.OpenPopups());
 
-            UserDataManager.Instance.UpdateUserItemAmount(9000201, 1);
+            UserDataManager.Instance.UpdateUserItemAmount(GameSettings.BOMB_1_ID, 1);
             play.Do("call RewardAdPopupController.OnClickNegative", "wait 0.3",
                 "call GameUIController.OnClickBomb", "wait 0.3", "call BombSelectPopupController.OnClickItem 0", "wait 0.3");
             Assert.False(ui.adButtonObject.activeSelf);
@@ -114,14 +114,14 @@ public class OptionAndAdTests
             var getItem = Play.Live<HomeSceneController>().uiController.popupController.getItemGroup;
             play.Do("call OptionMenuPopupController.OnClickGetGift", "wait 1");
             Assert.Equal(4, getItem.itemArray.Count(i => i.activeSelf));
-            Assert.Equal(300, UserDataManager.Instance.GetItemAmount(1000101));
+            Assert.Equal(300, UserDataManager.Instance.GetItemAmount(GameSettings.MONEY_ID));
             play.Do("call PopupController.OnClickClose", "wait 1");
             Assert.Equal(1, getItem.itemArray.Count(i => i.activeSelf));
             Assert.Contains("PopupController", Host.OpenPopups());
             play.Do("call PopupController.OnClickClose", "wait 1");
             Assert.False(option.giftButton.activeSelf);
             Assert.Equal(MasterDataManager.Instance.GetGiftDataArray().Select(g => g.giftId), Saved().getGiftIdList);
-            Assert.Equal(3, UserDataManager.Instance.GetItemAmount(2000201));
+            Assert.Equal(3, UserDataManager.Instance.GetItemAmount(GameSettings.BATTERY_PACK_ID));
 
             var log = new System.IO.StringWriter();
             var stdout = Console.Out;

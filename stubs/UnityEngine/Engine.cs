@@ -512,12 +512,10 @@ namespace UnityEngine
 
             building = true;
             built = new List<GameObject>();
-            List<GameObject> made;
             try
             {
                 build();
-                made = built;
-                Wiring.WireBuilt(made);
+                Wiring.WireBuilt(built);
             }
             finally
             {

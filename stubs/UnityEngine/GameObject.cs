@@ -95,9 +95,9 @@ namespace UnityEngine
             {
                 return;
             }
-            bool was = activeInHierarchy;
+            bool wasActive = activeInHierarchy;
             activeSelfValue = value;
-            Engine.OnActiveChanged(this, was);
+            Engine.OnActiveChanged(this, wasActive);
         }
 
         // ---- コンポーネント ----

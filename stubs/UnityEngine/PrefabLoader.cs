@@ -10,9 +10,9 @@
 //     "components": [                               optional; the Transform is always there
 //       { "type": "PathologicalGames.SpawnPool",    full or short type name
 //         "enabled": true,                          optional; for Behaviours
-//         "fields": { "poolName": "GameEffect", "prefabs": [ "Break", "Fix" ] } }
+//         "fields": { "prefabs": [ "Break", "Fix" ] } }
 //     ],
-//     "children": [ { "name": "Break", "components": [ { "type": "EffectController" } ] },
+//     "children": [ { "name": "Break", "components": [ { "type": "Animator" } ] },
 //                   { "name": "Fix" } ]
 //   }
 //

@@ -126,7 +126,7 @@ namespace UnityEngine
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
-            bool was = owner.activeInHierarchy;
+            bool wasActive = owner.activeInHierarchy;
 
             if (parentTransform is null)
             {
@@ -153,7 +153,7 @@ namespace UnityEngine
                 Vector3 parentScale = p is null ? Vector3.one : p.lossyScale;
                 localScaleValue = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
             }
-            Engine.OnActiveChanged(owner, was);
+            Engine.OnActiveChanged(owner, wasActive);
         }
 
         // Instantiate の複製で位置と大きさを写す
