@@ -29,16 +29,14 @@ public static class GameCommon
         //中央位置の取得
         float x = list.Average(o => o.transform.position.x);
         float y = list.Average(o => o.transform.position.y);
-        Vector3 vec = new Vector3(x, y, 1f);
-        return vec;
+        return new Vector3(x, y, 1f);
     }
     public static Vector3 GetConnectedObjectTopCenterPosition(List<BaseObjectTileController> list)
     {
         //上部中央位置の取得
         float x = list.Average(o => o.transform.position.x);
         float y = list.Max(o => o.transform.position.y);
-        Vector3 vec = new Vector3(x, y, 1f);
-        return vec;
+        return new Vector3(x, y, 1f);
     }
 
     public static Color fadeAnimColor = Color.black;

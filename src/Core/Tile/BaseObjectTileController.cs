@@ -76,7 +76,7 @@ public class BaseObjectTileController : MonoBehaviour
 
     #endregion
 
-    #region SubObjectList
+    #region SubObjectBaseList
 
     public List<BaseObjectTileController> GetSubObjectBaseList()
     {
@@ -245,17 +245,17 @@ public class BaseObjectTileController : MonoBehaviour
             {
                 UserDataManager.Instance.AddToRightEdgeGridList(tileMapManager.GetMapId(), GridNo);
             }
-            BaseObjectTileController planeController = tileMapManager.GetObjectTileController(gridNo + 1, columnNo);
+            BaseObjectTileController down1Controller = tileMapManager.GetObjectTileController(gridNo + 1, columnNo);
             BaseObjectTileController up1Controller = tileMapManager.GetObjectTileController(gridNo - 1, columnNo);
             BaseObjectTileController left1Controller = tileMapManager.GetObjectTileController(gridNo, columnNo - 1);
             BaseObjectTileController right1Controller = tileMapManager.GetObjectTileController(gridNo, columnNo + 1);
             
-            if (planeController != null)
+            if (down1Controller != null)
             {
-                bool shouldCheckMore = ShouldCheckMore(planeController);
+                bool shouldCheckMore = ShouldCheckMore(down1Controller);
                 if (shouldCheckMore)
                 {
-                    planeController.CheckNextTileType(checkFromStartPoint);
+                    down1Controller.CheckNextTileType(checkFromStartPoint);
                 }
             }
             if (up1Controller != null)

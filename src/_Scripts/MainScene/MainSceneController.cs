@@ -96,20 +96,20 @@ public class MainSceneController : BaseMainSceneController
     private void InitFSM()
     {
         fsm = new FSMSystem(this);
-        var state1 = new GamePlayState();
-        var state2 = new BombAreaState();
-        var state3 = new UseBombState();
-        var state4 = new ObjectBaseMenuState();
-        var state5 = new EventState();
-        var state6 = new ClearState();
-        var state7 = new LevelUpState();
-        fsm.AddState(state1, GameState.GamePlay.ToString());
-        fsm.AddState(state2, GameState.BombArea.ToString());
-        fsm.AddState(state3, GameState.UseBomb.ToString());
-        fsm.AddState(state4, GameState.ObjectBaseMenu.ToString());
-        fsm.AddState(state5, GameState.Event.ToString());
-        fsm.AddState(state6, GameState.Clear.ToString());
-        fsm.AddState(state7, GameState.LevelUp.ToString());
+        var gamePlayState = new GamePlayState();
+        var bombAreaState = new BombAreaState();
+        var useBombState = new UseBombState();
+        var objectBaseMenuState = new ObjectBaseMenuState();
+        var eventState = new EventState();
+        var clearState = new ClearState();
+        var levelUpState = new LevelUpState();
+        fsm.AddState(gamePlayState, GameState.GamePlay.ToString());
+        fsm.AddState(bombAreaState, GameState.BombArea.ToString());
+        fsm.AddState(useBombState, GameState.UseBomb.ToString());
+        fsm.AddState(objectBaseMenuState, GameState.ObjectBaseMenu.ToString());
+        fsm.AddState(eventState, GameState.Event.ToString());
+        fsm.AddState(clearState, GameState.Clear.ToString());
+        fsm.AddState(levelUpState, GameState.LevelUp.ToString());
         fsm.Build();
         fsm.Play();
     }
@@ -178,16 +178,16 @@ public class MainSceneController : BaseMainSceneController
     // Show city state menu
     public void ShowCityMenuPopup(BaseObjectTileController owner)
     {
-        var mapObjectSubId = owner.CityMapId;
+        var cityId = owner.CityMapId;
         
-        if (!SingletonMonoBehaviour<UserDataManager>.Instance.GetAlreadyAppearFlagOfCity(mapObjectSubId))
+        if (!SingletonMonoBehaviour<UserDataManager>.Instance.GetAlreadyAppearFlagOfCity(cityId))
         {
             return;
         }
 
         fsm.SendEvent(GameState.ObjectBaseMenu.ToString());
 
-        if (SingletonMonoBehaviour<UserDataManager>.Instance.IsDevelopmentQuest(mapObjectSubId))
+        if (SingletonMonoBehaviour<UserDataManager>.Instance.IsDevelopmentQuest(cityId))
         {
             uiController.ShowCityMenuPopup(owner,
                 MakeCityGrowUp, FailedCityQuest,
@@ -211,7 +211,7 @@ public class MainSceneController : BaseMainSceneController
         if (itemArray != null && itemArray.Length > 0)
         {
             var curLevel = SingletonMonoBehaviour<UserDataManager>.Instance.GetCityLevel(cityId);
-            if (curLevel < 4)
+            if (curLevel < GameSettings.CITY_MAX_LEVEL)
                 SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(itemArray[curLevel - 1], 0);
         }
 
@@ -436,15 +436,15 @@ public class MainSceneController : BaseMainSceneController
         ReturnToGamePlayState();
 
         bombId = 0;
-        foreach (var subObject in bombTargetList)
+        foreach (var target in bombTargetList)
         {
-            subObject.HideBombTargetIcon();
+            target.HideBombTargetIcon();
 
-            if (subObject.IsObjectConnected() && subObject.ObjectConnectionType == ConnectionType.Owner)
+            if (target.IsObjectConnected() && target.ObjectConnectionType == ConnectionType.Owner)
             {
-                foreach (var subSubObject in subObject.GetSubObjectList())
+                foreach (var subTile in target.GetSubObjectList())
                 {
-                    subSubObject.HideBombTargetIcon();
+                    subTile.HideBombTargetIcon();
                 }
             }
         }
@@ -480,15 +480,15 @@ public class MainSceneController : BaseMainSceneController
 
     public void CheckEventCondition()
     {
-        if (!SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(104)
-            && SingletonMonoBehaviour<UserDataManager>.Instance.IsTreasureAlreadyOpen(101) && GetMapId() == 1) // Secret Garden 1 튜토리얼 이벤트 시작
+        if (!SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_BLUEPRINT_EVENT)
+            && SingletonMonoBehaviour<UserDataManager>.Instance.IsTreasureAlreadyOpen(GameSettings.AREA1_EVENT_TREASURE_ID) && GetMapId() == 1) // Secret Garden 1 튜토리얼 이벤트 시작
         {
-            SingletonMonoBehaviour<GameEventManager>.Instance.CheckAndStartEvent(104);  
+            SingletonMonoBehaviour<GameEventManager>.Instance.CheckAndStartEvent(GameSettings.EVENT_AREA1_BLUEPRINT_EVENT);  
         }
-        else if (!SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(602)
-            && SingletonMonoBehaviour<UserDataManager>.Instance.ExistUserCityData(602) && GetMapId() == 6)
+        else if (!SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA6_CITY_EVENT)
+            && SingletonMonoBehaviour<UserDataManager>.Instance.ExistUserCityData(GameSettings.AREA6_EVENT_CITY_ID) && GetMapId() == 6)
         {
-            SingletonMonoBehaviour<GameEventManager>.Instance.CheckAndStartEvent(602);
+            SingletonMonoBehaviour<GameEventManager>.Instance.CheckAndStartEvent(GameSettings.EVENT_AREA6_CITY_EVENT);
         }
         else if (!SingletonMonoBehaviour<UserDataManager>.Instance.IsClearedMap(GetMapId())) 
         {
@@ -520,7 +520,7 @@ public class MainSceneController : BaseMainSceneController
     {
         base.StartEvent(eventId);
 
-        var param = new object[2] { "eventId", eventId };
+        var param = new object[2] { GameSettings.EVENT_PARAM_KEY_EVENT_ID, eventId };
         AddState(GameState.Event, param);
     }
 
@@ -537,21 +537,21 @@ public class MainSceneController : BaseMainSceneController
 
         switch (eventId) // Event
         {
-            case 101:
+            case GameSettings.EVENT_AREA1_START_GAME:
                 pinchScalingManager.SetCenter();
                 StartCoroutine(PlayZoomOut());
                 break;
-            case 102:
+            case GameSettings.EVENT_AREA1_CITY_EVENT:
                 SingletonMonoBehaviour<CoolTimeManager>.Instance.InitCityList();
                 tileMapManager.SetCityObjectBase(waitEventGrid, waitEventColumn);
                 break;
-            case 103:
+            case GameSettings.EVENT_AREA1_RUIN_EVENT:
                 tileMapManager.SetRuinObjectBaseAppear(waitEventGrid, waitEventColumn);
                 break;
-            case 602:
-                SingletonMonoBehaviour<NotificationManager>.Instance.ShowNotification(this, NotificationType.CityAppear, 6, 602);
+            case GameSettings.EVENT_AREA6_CITY_EVENT:
+                SingletonMonoBehaviour<NotificationManager>.Instance.ShowNotification(this, NotificationType.CityAppear, 6, GameSettings.AREA6_EVENT_CITY_ID);
                 break;
-            case 603:
+            case GameSettings.EVENT_AREA6_PANDORA_EVENT:
                 SingletonMonoBehaviour<UserDataManager>.Instance.AchieveClearCondition(6);
                 SingletonMonoBehaviour<UserDataManager>.Instance.SaveUserData();
                 CheckMapClearPercentage();
@@ -611,8 +611,8 @@ public class MainSceneController : BaseMainSceneController
             treasureEffect =
                 SingletonMonoBehaviour<EffectPoolManager>.Instance.SpawnTreasureEffect(objectTile.transform.position);
 
-            if (mapObjectSubId == 101 
-                && !SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(104))
+            if (mapObjectSubId == GameSettings.AREA1_EVENT_TREASURE_ID 
+                && !SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_BLUEPRINT_EVENT))
             {
                 uiController.ShowTreasureItemPopup(itemArray, amountArray, OnCloseTreasurePopupAndStartEvent);
             }
@@ -640,7 +640,7 @@ public class MainSceneController : BaseMainSceneController
         yield return new WaitForSeconds(0.6f);
 
         ReturnToGamePlayState();
-        SingletonMonoBehaviour<GameEventManager>.Instance.CheckAndStartEvent(104);
+        SingletonMonoBehaviour<GameEventManager>.Instance.CheckAndStartEvent(GameSettings.EVENT_AREA1_BLUEPRINT_EVENT);
     }
 
     private void OnCloseTreasurePopup()
@@ -738,17 +738,17 @@ public class MainSceneController : BaseMainSceneController
         objectTile.InactivateSelfAndSub();
         objectTile.ControlBlinkEffect();
         
-        SingletonMonoBehaviour<GameEventManager>.Instance.CheckAndStartEvent(603);
+        SingletonMonoBehaviour<GameEventManager>.Instance.CheckAndStartEvent(GameSettings.EVENT_AREA6_PANDORA_EVENT);
     }
 
     public void OnClickHome()
     {
-        ChangeScene("HomeScene");
+        ChangeScene(GameSettings.SCENE_NAME_HOME_SCENE);
     }
 
     public void OnSelectMap()
     {
-        ChangeScene("MainScene");
+        ChangeScene(GameSettings.SCENE_NAME_MAIN_SCENE);
     }
 
     public void CheckMapClearPercentage()
@@ -764,18 +764,18 @@ public class MainSceneController : BaseMainSceneController
         
         if (currentPercentage >= clearPercentage
             && SingletonMonoBehaviour<UserDataManager>.Instance.DidAchieveClearCondition(GetMapId()) 
-            && GetMapId() <= 6)
+            && GetMapId() <= GameSettings.FINAL_MAP_ID)
         {
             SingletonMonoBehaviour<UserDataManager>.Instance.UpdateCurrentBattery(SingletonMonoBehaviour<UserDataManager>.Instance.GetMaxBattery());
             SingletonMonoBehaviour<UserDataManager>.Instance.UpdateClearFlag(GetMapId());
             var newMapId = GetMapId() + 1;
-            if (newMapId <= 6) // last map
+            if (newMapId <= GameSettings.FINAL_MAP_ID) // last map
             {
                 SingletonMonoBehaviour<UserDataManager>.Instance.OpenNewMap(newMapId);
             }
             SingletonMonoBehaviour<UserDataManager>.Instance.SaveUserData();
 
-            var param = new object[4] { "mapName", mapData.name, "newMapId", newMapId };
+            var param = new object[4] { GameSettings.CLEAR_STATE_PARAM_MAP_NAME, mapData.name, GameSettings.CLEAR_STATE_PARAM_NEW_MAP_ID, newMapId };
             AddState(GameState.Clear, param);
         }
     }
@@ -849,14 +849,14 @@ public class MainSceneController : BaseMainSceneController
 
     private void RecoverBattery()
     {
-        if (SingletonMonoBehaviour<UserDataManager>.Instance.GetItemAmount(2000201) == 0)
+        if (SingletonMonoBehaviour<UserDataManager>.Instance.GetItemAmount(GameSettings.BATTERY_PACK_ID) == 0)
         {
             uiController.ShowCommonPopup(CommonMessageType.LackOfItem);
             return;
         }
 
-        SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(2000201, -1);
-        SingletonMonoBehaviour<UserDataManager>.Instance.UpdateCurrentBattery(50);
+        SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(GameSettings.BATTERY_PACK_ID, -1);
+        SingletonMonoBehaviour<UserDataManager>.Instance.UpdateCurrentBattery(GameSettings.BATTERY_PACK_RECOVER_VALUE);
         
         SingletonMonoBehaviour<UserDataManager>.Instance.SaveUserData();
         uiController.PlayBatteryChargeEffect();
@@ -866,7 +866,7 @@ public class MainSceneController : BaseMainSceneController
     {
         SingletonMonoBehaviour<UserDataManager>.Instance.UpdateCurrentBattery(-rubbleData.batteryToClean);
         SingletonMonoBehaviour<UserDataManager>.Instance.UpdateExp(rubbleData.exp);
-        SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(1000101, rubbleData.money);
+        SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(GameSettings.MONEY_ID, rubbleData.money);
         if (cleanCount > 0)
         {
             SingletonMonoBehaviour<UserDataManager>.Instance.UpdateBreakRubbleCount(GetMapId(), cleanCount);
@@ -935,8 +935,8 @@ public class MainSceneController : BaseMainSceneController
     // level up state
     public void OnEnterLevelUpState()
     {
-        var minusValue = (newLevelValue - oldLevelValue) * 2;
-        var oldMaxBattery = SingletonMonoBehaviour<UserDataManager>.Instance.GetMaxBattery() - minusValue;
+        var maxBatteryIncrease = (newLevelValue - oldLevelValue) * 2;
+        var oldMaxBattery = SingletonMonoBehaviour<UserDataManager>.Instance.GetMaxBattery() - maxBatteryIncrease;
 
         uiController.ShowLevelUpEffect(rewardItemArray, rewardAmountArray, oldMaxBattery);
     }

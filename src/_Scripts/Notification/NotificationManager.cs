@@ -15,37 +15,37 @@ public class NotificationManager : SingletonMonoBehaviour<NotificationManager>
             int id = -1
         )
     {
-        string loadText = null;
-        string headMessageText = null;
+        string message = null;
+        string mapName = null;
         switch (type)
         {
             case NotificationType.CityAppear:
-                headMessageText = MasterDataManager.Instance.GetMapName(mapId);
+                mapName = MasterDataManager.Instance.GetMapName(mapId);
                 string cityName = MasterDataManager.Instance.GetCityName(id);
-                if (!string.IsNullOrEmpty(headMessageText) && !string.IsNullOrEmpty(cityName))
+                if (!string.IsNullOrEmpty(mapName) && !string.IsNullOrEmpty(cityName))
                 {
-                    loadText = string.Format("{0}で{1}が作られました", headMessageText, cityName);
+                    message = string.Format("{0}で{1}が作られました", mapName, cityName);
                 }
                 break;
             case NotificationType.VendingMachineAppear:
-                loadText = "不思議な自販機がどこかに生成されました";
+                message = "不思議な自販機がどこかに生成されました";
                 break;
             case NotificationType.EnablePartsCreate:
-                loadText = "基地でパーツ製作が可能になりました";
+                message = "基地でパーツ製作が可能になりました";
                 break;
             case NotificationType.EnableItemCreate:
-                loadText = "基地でアイテム製作が可能になりました";
+                message = "基地でアイテム製作が可能になりました";
                 break;
             case NotificationType.EnablePandora:
-                loadText = "基地のパンドラメニューが解放されました";
+                message = "基地のパンドラメニューが解放されました";
                 break;
             default:
                 break;
         }
 
-        if (!string.IsNullOrEmpty(loadText))
+        if (!string.IsNullOrEmpty(message))
         {
-            InstantiateNotificationObject(bsc, loadText);
+            InstantiateNotificationObject(bsc, message);
         }
     }
 

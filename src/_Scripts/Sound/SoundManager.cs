@@ -8,7 +8,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 
     private void Awake()
     {
-        controller = Instantiate(Resources.Load<SoundController>(SOUND_CONTROLLER_PATH), transform).GetComponent<SoundController>();
+        controller = Instantiate(Resources.Load<SoundController>(SOUND_CONTROLLER_PATH), transform);
 
         UserOptionData optionData = UserDataManager.Instance.GetOptionData();
         SetBGMVolume(optionData.bgmVolume);

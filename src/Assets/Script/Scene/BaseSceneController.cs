@@ -52,7 +52,7 @@ public class BaseSceneController : MonoBehaviour
 
     protected void InitGame()
     {
-        Application.targetFrameRate = 30;
+        Application.targetFrameRate = GameSettings.TARGET_FPS;
         UserStatusManager.Instance.SetSceneController(this);
         UserStatusManager.Instance.UpdateAll();
 
@@ -232,11 +232,11 @@ public class BaseSceneController : MonoBehaviour
     {
     }
 
-    public virtual void OnEnterEventState(int endEventId)
+    public virtual void OnEnterEventState(int eventId)
     {
     }
 
-    public virtual void OnExitEventState(int endEventId)
+    public virtual void OnExitEventState(int eventId)
     {
     }
 

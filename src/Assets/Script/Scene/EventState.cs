@@ -11,7 +11,7 @@ public class EventState : FSMState
     public override void OnEnter(object[] param)
     {
         // param = { "eventId", イベントID }
-        eventId = GetParam<int>(param, "eventId");
+        eventId = GetParam<int>(param, GameSettings.EVENT_PARAM_KEY_EVENT_ID);
 
         Owner.OnEnterEventState(eventId);
 

@@ -39,7 +39,7 @@ public class HomeSceneController : BaseSceneController
 		var userDataManager = UserDataManager.Instance;
 
 		// パンドラパーツボタン制御
-		pandoraButton.SetActive((userDataManager.GetPandoraPartsDataCount() > 0) && userDataManager.ExistPastEventId(603));
+		pandoraButton.SetActive((userDataManager.GetPandoraPartsDataCount() > 0) && userDataManager.ExistPastEventId(GameSettings.EVENT_AREA6_PANDORA_EVENT));
 
 		// パンドラパーツボタン未読バッチ
 		pandoraButtonBadge.SetActive(userDataManager.ExistNewPandoraPartsData());
@@ -203,7 +203,7 @@ public class HomeSceneController : BaseSceneController
 		if(homeState != null)
 		{
 			SoundManager.Instance.PlaySE(SEIndex.ButtonPositive, false, false);
-			ChangeScene("MainScene");
+			ChangeScene(GameSettings.SCENE_NAME_MAIN_SCENE);
 		}
 	}
 
@@ -220,7 +220,7 @@ public class HomeSceneController : BaseSceneController
 	void CheckMCPartsBadgeCondition()
 	{
 		var existBlueprint = UserDataManager.Instance.ExistNewBlueprint();
-		var existPastEventId = existBlueprint && UserDataManager.Instance.ExistPastEventId(102);
+		var existPastEventId = existBlueprint && UserDataManager.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_CITY_EVENT);
 
 		mcPartsButtonBadge.SetActive(existBlueprint && existPastEventId);
 	}
@@ -264,7 +264,7 @@ public class HomeSceneController : BaseSceneController
 
         var total = GetTotalWeight(rarityList);
 
-        GetCreateItemList(false, userCityItemList, rarityList, total);
+        CreateItems(false, userCityItemList, rarityList, total);
     }
 
     void OnOpenNormalCreateResult()
@@ -283,7 +283,7 @@ public class HomeSceneController : BaseSceneController
 
         var total = GetTotalWeight(rarityList);
 
-        var itemList = GetCreateItemList(true, userCityItemList, rarityList, total);
+        var itemList = CreateItems(true, userCityItemList, rarityList, total);
 
         StartCoroutine(PlayRapidCreateEffect(itemList));
     }
@@ -341,10 +341,10 @@ public class HomeSceneController : BaseSceneController
     }
 
     // 作成するアイテムを指定した個数分リストで取得
-    List<int> GetCreateItemList(bool isRapid, List<UserItemData> cityItemDataList, List<ItemRarity> rarityList, int total)
+    List<int> CreateItems(bool isRapid, List<UserItemData> cityItemDataList, List<ItemRarity> rarityList, int total)
     {
         var list = new List<int>();
-        var max = (isRapid == true) ? 12 : GameSettings.NORMAL_CREATE_AMOUNT;
+        var max = isRapid ? GameSettings.RAPID_CREATE_AMOUNT : GameSettings.NORMAL_CREATE_AMOUNT;
 
         for(var i = 0; i < max; i++)
         {
@@ -384,7 +384,7 @@ public class HomeSceneController : BaseSceneController
         }
 
         // 制作素材アイテムを消費する
-        UserDataManager.Instance.UpdateUserItemAmount(1000101, isRapid == true ? -30 : -10);
+        UserDataManager.Instance.UpdateUserItemAmount(GameSettings.MONEY_ID, isRapid ? -GameSettings.RAPID_CREATE_COST : -GameSettings.NORMAL_CREATE_COST);
 
         UserDataManager.Instance.SaveUserData();
 
