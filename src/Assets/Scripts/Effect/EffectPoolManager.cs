@@ -19,7 +19,7 @@ public class EffectPoolManager : SingletonMonoBehaviour<EffectPoolManager>
 	private readonly string EFFECT_NAME_GET_PRODUCT = "GetProductItemEffect";
 	private readonly string EFFECT_NAME_TREASURE = "TreasureEffect";
 	private readonly string EFFECT_NAME_VENDING_MACHINE = "VendingMachineEffect";
-	private readonly string EFFECT_NAME_EMERGENCE_STNAD_BY = "EmergenceLightEffect";
+	private readonly string EFFECT_NAME_EMERGENCE_STAND_BY = "EmergenceLightEffect";
 	private readonly string EFFECT_NAME_EMERGENCE = "EmergenceEffect";
 	private readonly string EFFECT_NAME_OBJECT_BASE_LEVEL_UP = "ObjectBaseLevelupEffect";
 	private readonly string EFFECT_NAME_EXCAVATION = "ExcavationEffect";
@@ -68,7 +68,7 @@ public class EffectPoolManager : SingletonMonoBehaviour<EffectPoolManager>
 				break;
 
 			case GameEffectType.EmergenceStandBy:
-				effectName = EFFECT_NAME_EMERGENCE_STNAD_BY;
+				effectName = EFFECT_NAME_EMERGENCE_STAND_BY;
 				break;
 
 			case GameEffectType.Emergence:
@@ -119,10 +119,8 @@ public class EffectPoolManager : SingletonMonoBehaviour<EffectPoolManager>
 
 	public void SpawnGetProductEffect(Sprite sprite, Vector2 effectPos, float despawnSeconds)
 	{
-		string effectName = EFFECT_NAME_GET_PRODUCT;
-
 		// エフェクト生成
-		var effect = gameEffectPool.Spawn(effectName, effectPos, Quaternion.identity);
+		var effect = gameEffectPool.Spawn(EFFECT_NAME_GET_PRODUCT, effectPos, Quaternion.identity);
 
 		effect.transform.localPosition = new Vector3(effect.transform.localPosition.x, effect.transform.localPosition.y, 0f);
 		effect.transform.localScale = Vector3.one;
@@ -135,10 +133,8 @@ public class EffectPoolManager : SingletonMonoBehaviour<EffectPoolManager>
 	// 獲得エフェクトを出現させる
 	public Transform SpawnTreasureEffect(Vector2 effectPos)
 	{
-		string effectName = EFFECT_NAME_TREASURE;
-
 		// エフェクト生成
-		var effect = gameEffectPool.Spawn(effectName, effectPos, Quaternion.identity);
+		var effect = gameEffectPool.Spawn(EFFECT_NAME_TREASURE, effectPos, Quaternion.identity);
 
 		effect.transform.localPosition = new Vector3(effect.transform.localPosition.x, effect.transform.localPosition.y, 0f);
 		effect.transform.localScale = Vector3.one;
@@ -169,10 +165,8 @@ public class EffectPoolManager : SingletonMonoBehaviour<EffectPoolManager>
 	public Transform SpawnVendingMachineEffect(Vector2 effectPos)
 	{
 
-		string effectName = EFFECT_NAME_VENDING_MACHINE;
-
 		// エフェクト生成
-		var effect = gameEffectPool.Spawn(effectName, effectPos, Quaternion.identity);
+		var effect = gameEffectPool.Spawn(EFFECT_NAME_VENDING_MACHINE, effectPos, Quaternion.identity);
 
 		effect.transform.localPosition = new Vector3(effect.transform.localPosition.x, effect.transform.localPosition.y, 0f);
 		effect.transform.localScale = Vector3.one;

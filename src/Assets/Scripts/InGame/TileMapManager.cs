@@ -199,7 +199,7 @@ public class TileMapManager : MonoBehaviour
             GameObject obj = Instantiate(groundTileMapPrefab);
             obj.transform.SetParent(groundTileParent);
             obj.transform.localPosition = Vector2.zero;
-            obj.transform.localScale = Vector2.one * 32.0f;
+            obj.transform.localScale = Vector2.one * GameSettings.TILE_SIZE;
         }
         else
         {
@@ -245,8 +245,6 @@ public class TileMapManager : MonoBehaviour
         }
         else
         {
-            tempSavedMapData = null;
-
             tempSavedMapData = new MapData();
 
             tempSavedMapData.mapId = mapId;
@@ -259,7 +257,7 @@ public class TileMapManager : MonoBehaviour
     {
         Debug.Log("Create new map object tile map.");
         
-        for (int i = 0; i < 50; i++)
+        for (int i = 0; i < GameSettings.GRID_SIZE_H; i++)
         {
             var rowGrid = Instantiate(rowGridPrefab);
             rowGrid.transform.SetParent(objectTileParent);
@@ -269,7 +267,7 @@ public class TileMapManager : MonoBehaviour
             var mapGrid = new MapGrid();
             mapGrid.gridNo = i;
 
-            for (int j = 0; j < 50; j++)
+            for (int j = 0; j < GameSettings.GRID_SIZE_W; j++)
             {
                 var obj = Instantiate(isEditMode ? mapEditObjectTilePrefab : gameObjectTilePrefab);
                 obj.transform.SetParent(rowGrid.transform);
@@ -312,13 +310,13 @@ public class TileMapManager : MonoBehaviour
         List<BaseObjectTileController> connectedObjectBaseList = new List<BaseObjectTileController>();
         List<BaseObjectTileController> startPointList = null;
 
-        for (int i = 0; i < 50; i ++)
+        for (int i = 0; i < GameSettings.GRID_SIZE_H; i ++)
         {
             var rowGrid = Instantiate(rowGridPrefab, objectTileParent);
             rowGrid.transform.localPosition = Vector3.zero;
             rowGrid.transform.localScale = Vector2.one;
 
-            for (int j = 0; j < 50; j ++)
+            for (int j = 0; j < GameSettings.GRID_SIZE_W; j ++)
             {
                 var objectTile = Instantiate(isEditMode ? mapEditObjectTilePrefab : gameObjectTilePrefab, rowGrid.transform).GetComponent<BaseObjectTileController>();
                 objectTile.transform.localPosition = Vector3.zero;
@@ -529,9 +527,9 @@ public class TileMapManager : MonoBehaviour
             }
             else if (SingletonMonoBehaviour<MasterDataManager>.Instance.IsTreasure(GetMapId(), owner.ObjectBaseId))
             {
-                int productId = SingletonMonoBehaviour<MasterDataManager>.Instance.GetMapObjectSubId(GetMapId(), owner.ObjectBaseId);
+                int treasureId = SingletonMonoBehaviour<MasterDataManager>.Instance.GetMapObjectSubId(GetMapId(), owner.ObjectBaseId);
 
-                if (SingletonMonoBehaviour<UserDataManager>.Instance.IsTreasureAlreadyOpen(productId))
+                if (SingletonMonoBehaviour<UserDataManager>.Instance.IsTreasureAlreadyOpen(treasureId))
                 {
                     owner.InactivateSelfAndSub();
                 }
@@ -543,7 +541,7 @@ public class TileMapManager : MonoBehaviour
             }
             else if (SingletonMonoBehaviour<MasterDataManager>.Instance.IsPandoraParts(GetMapId(), owner.ObjectBaseId))
             {
-                if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(603))
+                if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA6_PANDORA_EVENT))
                 {
                     owner.InactivateSelfAndSub();
                 }
@@ -573,7 +571,7 @@ public class TileMapManager : MonoBehaviour
         {
             if (!SingletonMonoBehaviour<UserDataManager>.Instance.ExistUserCityData(cityMapId))
             {
-                if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(102))
+                if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_CITY_EVENT))
                 {
                     var userCityData = new UserCityData(cityMapId, owner.ObjectBaseOwnerGridNo, owner.ObjectBaseOwnerColumnNo);
 
@@ -594,12 +592,12 @@ public class TileMapManager : MonoBehaviour
                 }
                 else
                 {
-                    sceneController.WaitForEventEnd(owner.GridNo, owner.ColumnNo, 102);
+                    sceneController.WaitForEventEnd(owner.GridNo, owner.ColumnNo, GameSettings.EVENT_AREA1_CITY_EVENT);
                 }
             }
             else
             {
-                if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(102))
+                if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_CITY_EVENT))
                 {
                     bool isAlreadyAppeared = SingletonMonoBehaviour<UserDataManager>.Instance.GetAlreadyAppearFlagOfCity(cityMapId);
 
@@ -615,7 +613,7 @@ public class TileMapManager : MonoBehaviour
                 }
                 else
                 {
-                    sceneController.WaitForEventEnd(owner.GridNo, owner.ColumnNo, 102);
+                    sceneController.WaitForEventEnd(owner.GridNo, owner.ColumnNo, GameSettings.EVENT_AREA1_CITY_EVENT);
                 }
             }
         }
@@ -625,9 +623,9 @@ public class TileMapManager : MonoBehaviour
     {
         var owner = GetObjectTileController(ownerGridNo, ownerColumnNo);
 
-        if (owner.CityMapId == 602)
+        if (owner.CityMapId == GameSettings.AREA6_EVENT_CITY_ID)
         {
-            SingletonMonoBehaviour<GameEventManager>.Instance.CheckAndStartEvent(602);
+            SingletonMonoBehaviour<GameEventManager>.Instance.CheckAndStartEvent(GameSettings.EVENT_AREA6_CITY_EVENT);
             owner.ActivateSelfAndSub();
         }
         else
@@ -640,15 +638,15 @@ public class TileMapManager : MonoBehaviour
     public void SetRuinObjectBaseAppear(int ownerGridNo, int ownerColumnNo)
     {
         var owner = GetObjectTileController(ownerGridNo, ownerColumnNo);
-        int ruinMapId = SingletonMonoBehaviour<MasterDataManager>.Instance.GetMapObjectSubId(GetMapId(), owner.ObjectBaseId);
+        int ruinId = SingletonMonoBehaviour<MasterDataManager>.Instance.GetMapObjectSubId(GetMapId(), owner.ObjectBaseId);
 
-        if (ruinMapId > 0)
+        if (ruinId > 0)
         {
-            if (!SingletonMonoBehaviour<UserDataManager>.Instance.ExistUserRuinData(ruinMapId))
+            if (!SingletonMonoBehaviour<UserDataManager>.Instance.ExistUserRuinData(ruinId))
             {
-                if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(103))
+                if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_RUIN_EVENT))
                 {
-                    var userRuinData = new UserRuinData(ruinMapId, owner.ObjectBaseOwnerGridNo, owner.ObjectBaseOwnerColumnNo);
+                    var userRuinData = new UserRuinData(ruinId, owner.ObjectBaseOwnerGridNo, owner.ObjectBaseOwnerColumnNo);
 
                     SingletonMonoBehaviour<UserDataManager>.Instance.SetUserRuinData(userRuinData);
                     SingletonMonoBehaviour<UserDataManager>.Instance.SaveUserData();
@@ -658,18 +656,18 @@ public class TileMapManager : MonoBehaviour
                 }
                 else
                 {
-                    sceneController.WaitForEventEnd(owner.GridNo, owner.ColumnNo, 103);
+                    sceneController.WaitForEventEnd(owner.GridNo, owner.ColumnNo, GameSettings.EVENT_AREA1_RUIN_EVENT);
                 }
             }
             else
             {
-                if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(103))
+                if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_RUIN_EVENT))
                 {
                     owner.ActivateSelfAndSub();
                 }
                 else
                 {
-                    sceneController.WaitForEventEnd(owner.GridNo, owner.ColumnNo, 103);
+                    sceneController.WaitForEventEnd(owner.GridNo, owner.ColumnNo, GameSettings.EVENT_AREA1_RUIN_EVENT);
                 }
             }
         }
@@ -719,11 +717,11 @@ public class TileMapManager : MonoBehaviour
 
         if (owner.IsObjectBaseConnected())
         {
-            var objectTileList = new List<BaseObjectTileController>(owner.GetSubObjectBaseList());
-            objectTileList.Add(owner);
+            var connectedTileList = new List<BaseObjectTileController>(owner.GetSubObjectBaseList());
+            connectedTileList.Add(owner);
 
-            int minGridNo = objectTileList.Min(o => o.GridNo);
-            int maxColumnNo = objectTileList.Max(o => o.ColumnNo);
+            int minGridNo = connectedTileList.Min(o => o.GridNo);
+            int maxColumnNo = connectedTileList.Max(o => o.ColumnNo);
             target = GetObjectTileController(minGridNo, maxColumnNo);
         }
         else
@@ -797,10 +795,10 @@ public class TileMapManager : MonoBehaviour
 
     private IEnumerator ShowObjectBaseWithDelay(BaseObjectTileController owner)
     {
-        var tempList = new List<BaseObjectTileController>(owner.GetSubObjectBaseList());
-        tempList.Add(owner);
+        var connectedTileList = new List<BaseObjectTileController>(owner.GetSubObjectBaseList());
+        connectedTileList.Add(owner);
 
-        var effectPos = (Vector2)GameCommon.GetConnectedObjectCenterPosition(tempList);
+        var effectPos = (Vector2)GameCommon.GetConnectedObjectCenterPosition(connectedTileList);
 
         SingletonMonoBehaviour<EffectPoolManager>.Instance.SpawnGameEffect(GameEffectType.Emergence, effectPos, 2.0f);
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SEIndex.Appear);
@@ -816,12 +814,12 @@ public class TileMapManager : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
 
-        if (!cityStandByEffectDic.ContainsKey(owner.CityMapId) && owner.CityMapId != 602)
+        if (!cityStandByEffectDic.ContainsKey(owner.CityMapId) && owner.CityMapId != GameSettings.AREA6_EVENT_CITY_ID)
         {
-            var tempList = new List<BaseObjectTileController>(owner.GetSubObjectBaseList());
-            tempList.Add(owner);
+            var connectedTileList = new List<BaseObjectTileController>(owner.GetSubObjectBaseList());
+            connectedTileList.Add(owner);
 
-            var effectPos = (Vector2)GameCommon.GetConnectedObjectCenterPosition(tempList);
+            var effectPos = (Vector2)GameCommon.GetConnectedObjectCenterPosition(connectedTileList);
             var effectTransform = SingletonMonoBehaviour<EffectPoolManager>.Instance.SpawnGameEffect(GameEffectType.EmergenceStandBy, effectPos);
 
             cityStandByEffectDic.Add(owner.CityMapId, effectTransform);
@@ -853,8 +851,6 @@ public class TileMapManager : MonoBehaviour
         }
         else
         {
-            tempSavedMapData = null;
-
             tempSavedMapData = new MapData();
 
             tempSavedMapData.mapId = mapId;
@@ -865,7 +861,7 @@ public class TileMapManager : MonoBehaviour
         int rectWidth = tempSavedMapData.mapGridList[0].mapColumnList.Count;
         int rectHeight = tempSavedMapData.mapGridList.Count;
 
-        objectTileParent.GetComponent<RectTransform>().sizeDelta = new Vector2(32 * rectWidth, 32 * rectHeight);
+        objectTileParent.GetComponent<RectTransform>().sizeDelta = new Vector2(GameSettings.TILE_SIZE * rectWidth, GameSettings.TILE_SIZE * rectHeight);
     }
 
     private void CreateNewSplitObjectTileMap(int mapId, Vector2Int size)
@@ -1056,8 +1052,6 @@ public class TileMapManager : MonoBehaviour
         }
         else
         {
-            tempSavedMapData = null;
-
             tempSavedMapData = new MapData();
 
             tempSavedMapData.mapId = mapId;
@@ -1068,7 +1062,7 @@ public class TileMapManager : MonoBehaviour
         int rectWidth = tempSavedMapData.mapGridList[0].mapColumnList.Count;
         int rectHeight = tempSavedMapData.mapGridList.Count;
 
-        objectTileParent.GetComponent<RectTransform>().sizeDelta = new Vector2(32 * rectWidth, 32 * rectHeight);
+        objectTileParent.GetComponent<RectTransform>().sizeDelta = new Vector2(GameSettings.TILE_SIZE * rectWidth, GameSettings.TILE_SIZE * rectHeight);
     }
 
     private void CreateNewCityObjectTileMap(int mapId, Vector2Int size)
@@ -1197,12 +1191,12 @@ public class TileMapManager : MonoBehaviour
 
     public BaseObjectTileController GetObjectTileController(int gridNo, int columnNo)
     {
-        if (gridNo < 0 || gridNo >= 50)
+        if (gridNo < 0 || gridNo >= GameSettings.GRID_SIZE_H)
         {
             return null;
         }
 
-        if (columnNo < 0 || columnNo >= 50)
+        if (columnNo < 0 || columnNo >= GameSettings.GRID_SIZE_W)
         {
             return null;
         }
@@ -1226,7 +1220,7 @@ public class TileMapManager : MonoBehaviour
 
     public int GetRubbleCount()
     {
-        int rubleCount = 0;
+        int rubbleCount = 0;
 
         foreach (var tile in objectTileList)
         {
@@ -1234,12 +1228,12 @@ public class TileMapManager : MonoBehaviour
             {
                 if (!SingletonMonoBehaviour<MasterDataManager>.Instance.IsHome(GetMapId(), tile.ObjectId))
                 {
-                    rubleCount++;
+                    rubbleCount++;
                 }
             }
         }
 
-        return rubleCount;
+        return rubbleCount;
     }
 
     public void DoConnectedAction(List<BaseObjectTileController> targets, bool withBomb = false, bool lastBombTarget = false)
@@ -1329,11 +1323,11 @@ public class TileMapManager : MonoBehaviour
                 minBaseGridNo = owner.GridNo;
             }
 
-            int minBasecolumnNo = owner.GetSubObjectList().Count > 0 ? owner.GetSubObjectList().Min(o => o.ColumnNo) : owner.ColumnNo;
+            int minBaseColumnNo = owner.GetSubObjectList().Count > 0 ? owner.GetSubObjectList().Min(o => o.ColumnNo) : owner.ColumnNo;
 
-            if (minBasecolumnNo > owner.ColumnNo)
+            if (minBaseColumnNo > owner.ColumnNo)
             {
-                minBasecolumnNo = owner.ColumnNo;
+                minBaseColumnNo = owner.ColumnNo;
             }
 
             InitObjectParams(objectTile);
@@ -1342,7 +1336,7 @@ public class TileMapManager : MonoBehaviour
                                      SingletonMonoBehaviour<MasterDataManager>.Instance.GetObjectTileSprite(GetMapId(), mapColumn.objectId));
             objectTile.SetObjectConnectionParams(mapColumn.objectConnectionType,
                                                  minBaseGridNo + mapColumn.objectOwnerGridNo,
-                                                 minBasecolumnNo + mapColumn.objectOwnerColumnNo);
+                                                 minBaseColumnNo + mapColumn.objectOwnerColumnNo);
             objectTile.SetSplitMapInfo(mapColumn.splitMapId, mapColumn.splitMapLocalGridNo, mapColumn.splitMapLocalColumnNo);
         }
         else

@@ -84,10 +84,10 @@ public class MasterDataManager : SingletonMonoBehaviour<MasterDataManager> {
         removePollutionAction = Resources.Load<RemovePollutionActionController>((string.Format(ACTION_PATH, REMOVE_POLLUTION_ACTION_NAME)));
     }
 
-    private int tempMapId;
+    private int objectMasterMapId;
     private MapObjectMaster GetObjectMaster(int mapId) {
-        if (objectMaster == null || tempMapId != mapId) {
-            tempMapId = mapId;
+        if (objectMaster == null || objectMasterMapId != mapId) {
+            objectMasterMapId = mapId;
             string path = string.Empty;
             if (mapId == 0) {
                 path = "Data/Master/ScriptableObjects/MapObject/MapObjectMasterForTestMapEdit";
@@ -232,19 +232,19 @@ public class MasterDataManager : SingletonMonoBehaviour<MasterDataManager> {
         int itemId = 0;
         switch (rubbleType) {
             case RubbleType.Frozen:
-                itemId = 3040301;
+                itemId = GameSettings.PARTS_FROZEN_ID;
                 break;
             case RubbleType.Magma:
-                itemId = 3050301;
+                itemId = GameSettings.PARTS_MAGMA_ID;
                 break;
             case RubbleType.Bridge:
-                itemId = 3030301;
+                itemId = GameSettings.PARTS_BRIDGE_ID;
                 break;
             case RubbleType.Poison:
-                itemId = 3060301;
+                itemId = GameSettings.PARTS_POISON_ID;
                 break;
             case RubbleType.Pollution:
-                itemId = 3080301;
+                itemId = GameSettings.PARTS_POLLUTION_ID;
                 break;
         }
         return itemId;

@@ -188,7 +188,7 @@ public class PopupController : MonoBehaviour
 				message = "クエストをあきらめました";
 				break;
 			case CommonMessageType.LackOfMoney:
-				message = SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemName(1000101) + "の所持数が足りません";
+				message = SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemName(GameSettings.MONEY_ID) + "の所持数が足りません";
 				break;
 			case CommonMessageType.DisablePartsCreate:
 				message = "現在パーツ製作は\n利用することができません。\n\nストーリーを進めると\nアンロックされます。";

@@ -102,15 +102,15 @@ public class MapEditUIController : MonoBehaviour
         {
             masterKinds = masterDatas.Select(o => o.kind).Distinct().ToArray();
         }
-        foreach (int k in masterKinds)
+        foreach (MapObjectKind kind in masterKinds)
         {
             GameObject scroll = Instantiate(mapObjectScrollPrefab);
             scroll.transform.SetParent(mapObjectScrollParent);
             scroll.transform.localScale = Vector2.one;
 
-            Text name = scroll.transform.GetChild(1).GetComponent<Text>();
+            Text kindNameText = scroll.transform.GetChild(1).GetComponent<Text>();
             string text = string.Empty;
-            switch ((MapObjectKind)k)
+            switch (kind)
             {
                 case MapObjectKind.Rubble:
                     text = "ガレキ";
@@ -145,20 +145,20 @@ public class MapEditUIController : MonoBehaviour
                 default:
                     break;
             }
-            name.text = text;
+            kindNameText.text = text;
 
-            MapObject[] sameKindObjs = masterDatas.Where(o => (int)o.kind == k).ToArray();
-            foreach (MapObject so in sameKindObjs)
+            MapObject[] sameKindObjs = masterDatas.Where(o => o.kind == kind).ToArray();
+            foreach (MapObject mapObject in sameKindObjs)
             {
                 GameObject obj = Instantiate(mapObjectButtonPrefab);
                 obj.transform.SetParent(scroll.transform.GetChild(0));
                 obj.transform.localScale = Vector2.one;
 
-                MapObjectButtonController moc = obj.GetComponent<MapObjectButtonController>();
-                moc.Initialize(so.id, so.objectSprite, sceneController.OnClickMapObjectButton);
-                if (k == (int)MapObjectKind.Rubble || k == (int)MapObjectKind.City)
+                MapObjectButtonController buttonController = obj.GetComponent<MapObjectButtonController>();
+                buttonController.Initialize(mapObject.id, mapObject.objectSprite, sceneController.OnClickMapObjectButton);
+                if (kind == MapObjectKind.Rubble || kind == MapObjectKind.City)
                 {
-                    moc.SetSubIdText(sceneController.GetMapId());
+                    buttonController.SetSubIdText(sceneController.GetMapId());
                 }
             }
         }
@@ -516,9 +516,9 @@ public class MapEditUIController : MonoBehaviour
         confirmButtonSet.SetActive(true);
 
         int mapId = GetMapIdForPopupUI();
-        string postMessage = string.Format("<color=#FF0000>{0}</color>\n", mapId == 0 ? "テスト用Map" : "Map" + mapId);
+        string preMessage = string.Format("<color=#FF0000>{0}</color>\n", mapId == 0 ? "テスト用Map" : "Map" + mapId);
         string middleMessage = string.Empty;
-        string preMessage = "\nよろしいですか？";
+        string postMessage = "\nよろしいですか？";
 
         switch (mode)
         {
@@ -535,7 +535,7 @@ public class MapEditUIController : MonoBehaviour
                 break;
         }
 
-        ShowPopup(postMessage + middleMessage + preMessage);
+        ShowPopup(preMessage + middleMessage + postMessage);
     }
 
     /// <summary>
