@@ -99,7 +99,7 @@ public class UserMapData
         isCleared = false;
         playEffect = effectFlag;
         breakRubbleCount = 0;
-        achievedClearCondition = SingletonMonoBehaviour<MasterDataManager>.Instance.GetMapClearCondition(id) == MapClearCondition.Nothing ? true : false;
+        achievedClearCondition = SingletonMonoBehaviour<MasterDataManager>.Instance.GetMapClearCondition(id) == MapClearCondition.Nothing;
         rightEdgeGridList = new List<int>();
         topEdgeColumnList = new List<int>();
     }

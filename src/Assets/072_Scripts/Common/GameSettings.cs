@@ -81,7 +81,7 @@ public static class GameSettings
     public static readonly double VENDING_MACHINE_DELAY = IsCoolTimeTest ? 0.2f : 30; //自動販売機登場クールタイム
 
     public static readonly int[] VENDING_MACHINE_ITEM_KIND_ARRAY = {60, 30, 10}; //自販機のアイテムが出る確率
-    public static readonly int[] VENDING_MACHINE_ITEM_ARRAY = {9000201,9000202,9000203,2000201, 8020304}; //自販機で出るアイテム
+    public static readonly int[] VENDING_MACHINE_ITEM_ARRAY = {BOMB_1_ID, BOMB_2_ID, BOMB_3_ID, BATTERY_PACK_ID, LAST_HOPE_ID}; //自販機で出るアイテム
     public static readonly int[] VENDING_MACHINE_ITEM_SELECT_VALUE = {60, 40, 20, 10};
     public const float VENDING_MACHINE_COST_RATE_BOMB_1 = 1f; //自販機価格率
     public const float VENDING_MACHINE_COST_RATE_BOMB_2 = 1.3f; 

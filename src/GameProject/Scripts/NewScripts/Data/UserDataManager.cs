@@ -58,7 +58,7 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
     /// </summary>
     public int GetHeightToGo()
     {
-        return GetItemAmount(3070301);
+        return GetItemAmount(GameSettings.PARTS_JET_PACK_ID);
     }
 
     public int GetPower()
@@ -370,7 +370,7 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
     public bool IsDevelopmentQuest(int cityId)
     {
         UserCityData cityData = GetUserCityDataById(cityId);
-        if (cityData != null && cityData.level < 4) // 最大レベルではない場合のみ発展クエストに入る
+        if (cityData != null && cityData.level < GameSettings.CITY_MAX_LEVEL) // 最大レベルではない場合のみ発展クエストに入る
         {
             return cityData.isDevelopmentQuest;
         }
@@ -574,7 +574,7 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
         bool ret = false;
         foreach (UserPandoraPartsData partsData in GetPandoraPartsList())
         {
-            if (partsData.isNew == true)
+            if (partsData.isNew)
             {
                 ret = true;
                 break;
@@ -900,7 +900,7 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
         }
 
         // もしお金情報の更新だった場合は、更新情報の反映を行う
-        if (itemId == GameSettings.MONEY_ID || itemId == 2000201)
+        if (itemId == GameSettings.MONEY_ID || itemId == GameSettings.BATTERY_PACK_ID)
         {
             SingletonMonoBehaviour<UserStatusManager>.Instance.UpdateUserAssets();
         }
@@ -1160,8 +1160,8 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
         }
         else
         {
-            CityQuestDetailData developmentQuestData = cityData.questDataArray.FirstOrDefault(o => o.level == userCityData.level).detailData;
-            if (developmentQuestData == null)
+            CityQuestDetailData questDetailData = cityData.questDataArray.FirstOrDefault(o => o.level == userCityData.level).detailData;
+            if (questDetailData == null)
             {
                 Debug.Log("CityQuestDetailData is NULL!!!");
                 return;
@@ -1170,15 +1170,15 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
             // ランダムに出す物を決める
             int resultNum = UnityEngine.Random.Range(1, 101);
             int rate = 0;
-            for (int i = 0; i < developmentQuestData.itemArray.Length; i++)
+            for (int i = 0; i < questDetailData.itemArray.Length; i++)
             {
-                rate += developmentQuestData.itemPercentageArray[i];
+                rate += questDetailData.itemPercentageArray[i];
                 if (resultNum <= rate)
                 {
-                    questData.itemId = developmentQuestData.itemArray[i];
-                    questData.npcId = developmentQuestData.npcArray[i];
-                    questData.questExplainText = developmentQuestData.explainArray[i];
-                    questData.questClearText = developmentQuestData.clearMessageArray[i];
+                    questData.itemId = questDetailData.itemArray[i];
+                    questData.npcId = questDetailData.npcArray[i];
+                    questData.questExplainText = questDetailData.explainArray[i];
+                    questData.questClearText = questDetailData.clearMessageArray[i];
                     break;
                 }
             }
@@ -1239,10 +1239,10 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
                         questData.exp = questData.itemAmount;
                         break;
                     case ItemRarity.Rare:
-                        questData.exp = questData.itemAmount * 3;
+                        questData.exp = questData.itemAmount * GameSettings.CITY_QUEST_EXP_RARE;
                         break;
                     case ItemRarity.SuperRare:
-                        questData.exp = questData.itemAmount * 9;
+                        questData.exp = questData.itemAmount * GameSettings.CITY_QUEST_EXP_SUPER_RARE;
                         break;
                 }
             }
@@ -1252,9 +1252,9 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
             questData.rewardItemIdArray = null;
             questData.rewardItemAmountArray = null;
 
-            if (userCityData.level == 4)
+            if (userCityData.level == GameSettings.CITY_MAX_LEVEL)
             {
-                questData.rewardItemIdArray = new int[] { 2000201 };
+                questData.rewardItemIdArray = new int[] { GameSettings.BATTERY_PACK_ID };
                 questData.rewardItemAmountArray = new int[] { 1 };
             }
         }
@@ -1340,7 +1340,7 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
 
         // 製法として必ずレベル毎に獲得できアイテムがある
         // ベースは５個
-        int valiableRuinItemCount = 5;
+        int baseRuinItemCount = 5;
 
         // ランダムに個数を決める計算
         int resultNum = 0;
@@ -1352,7 +1352,7 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
             rate += arrayOfCountPercentage[i];
             if (percentage <= rate)
             {
-                resultNum = i + valiableRuinItemCount;
+                resultNum = i + baseRuinItemCount;
                 break;
             }
         }
@@ -1390,7 +1390,7 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
                 break;
             case 4:
                 {
-                    resultIdArray = new int[] { ruinItemArray[0], ruinItemArray[1], ruinItemArray[2], GameSettings.MONEY_ID, 2000201 };
+                    resultIdArray = new int[] { ruinItemArray[0], ruinItemArray[1], ruinItemArray[2], GameSettings.MONEY_ID, GameSettings.BATTERY_PACK_ID };
                     resultPercentageArray = GameSettings.RUIN_DIG_ITEM_PERCENTAGE_ARRAY_4;
                 }
                 break;
@@ -1490,19 +1490,19 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
     public void CreateVendingMachineData()
     {
         // 出現マップをランダムに抽選
-        int latestMapId = 0;
+        int appearMapId = 0;
         while (true)
         {
-            latestMapId = UnityEngine.Random.Range(1, GetLatestMapId() + 1);
-            if (latestMapId != userData.userVendingMachineData.currentMap || GetLatestMapId() == 1)
+            appearMapId = UnityEngine.Random.Range(1, GetLatestMapId() + 1);
+            if (appearMapId != userData.userVendingMachineData.currentMap || GetLatestMapId() == 1)
             {
-                userData.userVendingMachineData.currentMap = latestMapId;
+                userData.userVendingMachineData.currentMap = appearMapId;
                 break;
             }
         }
 
         // 出現位置をランダムに抽選
-        Vector2Int positionData = MasterDataManager.Instance.GetRandomPositionOfVendingMachine(latestMapId);
+        Vector2Int positionData = MasterDataManager.Instance.GetRandomPositionOfVendingMachine(appearMapId);
         userData.userVendingMachineData.currentColumnNo = positionData.x;
         userData.userVendingMachineData.currentGridNo = positionData.y;
 
@@ -1559,7 +1559,7 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
         foreach (UserVendingMachineCostData data in userData.userVendingMachineData.costDataList)
         {
             int costItemId = GameSettings.MONEY_ID;
-            float[] vendingMachineCostMoney = GameSettings.VENDING_MACHINE_COST_MONEY;
+            float[] costRange = GameSettings.VENDING_MACHINE_COST_MONEY;
 
             UserItemData[] userItemDataArray = GetUserItemDataArrayForVendingMachineCost();
             if (userItemDataArray.Length > 0)
@@ -1570,13 +1570,13 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
                 switch (MasterDataManager.Instance.GetItemRarity(costItemId))
                 {
                     case ItemRarity.Common:
-                        vendingMachineCostMoney = GameSettings.VENDING_MACHINE_COST_COMMON;
+                        costRange = GameSettings.VENDING_MACHINE_COST_COMMON;
                         break;
                     case ItemRarity.Rare:
-                        vendingMachineCostMoney = GameSettings.VENDING_MACHINE_COST_RARE;
+                        costRange = GameSettings.VENDING_MACHINE_COST_RARE;
                         break;
                     case ItemRarity.SuperRare:
-                        vendingMachineCostMoney = GameSettings.VENDING_MACHINE_COST_SUPER_RARE;
+                        costRange = GameSettings.VENDING_MACHINE_COST_SUPER_RARE;
                         break;
                     default:
                         break;
@@ -1588,24 +1588,24 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
             float addRate = 0f;
             switch (data.soldItemId)
             {
-                case 9000201:
-                    addRate = 1f;
+                case GameSettings.BOMB_1_ID:
+                    addRate = GameSettings.VENDING_MACHINE_COST_RATE_BOMB_1;
                     break;
-                case 9000202:
-                    addRate = 1.3f;
+                case GameSettings.BOMB_2_ID:
+                    addRate = GameSettings.VENDING_MACHINE_COST_RATE_BOMB_2;
                     break;
-                case 9000203:
-                    addRate = 1.6f;
+                case GameSettings.BOMB_3_ID:
+                    addRate = GameSettings.VENDING_MACHINE_COST_RATE_BOMB_3;
                     break;
-                case 2000201:
-                    addRate = 2f;
+                case GameSettings.BATTERY_PACK_ID:
+                    addRate = GameSettings.VENDING_MACHINE_COST_RATE_BATTERY;
                     break;
                 default:
                     break;
             }
 
-            float minValue = vendingMachineCostMoney[0] * addRate;
-            float maxValue = vendingMachineCostMoney[1] * addRate;
+            float minValue = costRange[0] * addRate;
+            float maxValue = costRange[1] * addRate;
 
 
             double roundMin = Math.Round(minValue, 0, MidpointRounding.AwayFromZero);

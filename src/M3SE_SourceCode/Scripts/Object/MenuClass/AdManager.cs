@@ -27,7 +27,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
 
     public void InitAdService()
     {
-        if (isInitiated == true) return;
+        if (isInitiated) return;
 
         MobileAds.Initialize(APP_ID);
         Debug.Log("[== AdManager ==] Init Service");
@@ -57,8 +57,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
         if (interstitial != null)
             interstitial.Destroy();
 
-        if (rewardVideo != null)
-            rewardVideo = null;
+        rewardVideo = null;
     }
 
     /// <summary>
@@ -66,14 +65,13 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
     /// </summary>
     public void RequestInterstitialAd(Action showCallback)
     {
-        if (interstitial != null && interstitial.IsLoaded() == true)
+        if (interstitial != null && interstitial.IsLoaded())
             return;
 
         interstitialShowCallback = showCallback;
         string adUnitId = UNIT_ID_INTERSTITIAL;
         if (interstitial != null)
             interstitial.Destroy();
-        interstitial = null;
         interstitial = new InterstitialAd(adUnitId);
 
         // Called when an ad request has successfully loaded.
@@ -142,7 +140,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
     /// </summary>
     public void RequestRewardVideoAd(Action<int, int> getRewardCallback, Action closeCallback, Action failCallback)
     {
-        if (IsRewardAdLoaded() == true)
+        if (IsRewardAdLoaded())
         {
             failCallback();
             return;
@@ -177,7 +175,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
             return false;
 
         // 현재 광고 show 중이면 실패
-        if (isShowingRewardVideo == true)
+        if (isShowingRewardVideo)
             return false;
 
         return rewardVideo.IsLoaded();
@@ -186,7 +184,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
     public void RewardVideoCallbackOnAdLoaded(object sender, EventArgs args)
     {
         Debug.Log("[== AdManager ==] RewardVideo : Loaded Successfully");
-        if (CheckRewardAdAvailable() == true)
+        if (CheckRewardAdAvailable())
             ShowRewardVideoAd();
         else
         {
@@ -225,9 +223,9 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
         // 1. 아이템 지급
         int rewardItemId = 0;
         int rewardItemAmount = 0;
-        if (type.Equals("Reward_BatteryPack") == true)
+        if (type.Equals("Reward_BatteryPack"))
         {
-            rewardItemId = 2000201;
+            rewardItemId = GameSettings.BATTERY_PACK_ID;
             rewardItemAmount = (int)amount;
         }
 

@@ -70,7 +70,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
         CountVendingMachineTime();
         CheckRewardVideoAdStatus();
 
-        if (shouldSave == true)
+        if (shouldSave)
             SingletonMonoBehaviour<UserDataManager>.Instance.SaveUserData();
     }
 
@@ -84,7 +84,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
 
         ForceCheckAll();
 
-        if (shouldSave == true)
+        if (shouldSave)
             SingletonMonoBehaviour<UserDataManager>.Instance.SaveUserData();
     }
 
@@ -93,7 +93,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
     /// </summary>
     private void OnPause()
     {
-        SetPuasedTimeForBatteryAutoRecover();
+        SetPausedTimeForBatteryAutoRecover();
     }
 
     /// <summary>
@@ -110,7 +110,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
     public override void OnApplicationQuit()
     {
         base.OnApplicationQuit();
-        SetPuasedTimeForBatteryAutoRecover();
+        SetPausedTimeForBatteryAutoRecover();
     }
 
 
@@ -149,7 +149,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
 
         DateTime CurrentDateTime = DateTime.Now;
         DateTime NextDateTime = DateTime.Parse(dateTimeString);
-        return CurrentDateTime.CompareTo(NextDateTime) >= 0 ? true : false;
+        return CurrentDateTime.CompareTo(NextDateTime) >= 0;
     }
 
     /// <summary>
@@ -223,7 +223,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
     private void CheckBatteryAutoRecover()
     {
         // [혹시 모를 상황에 대응] 이미 배터리가 가득차있는 경우는 자동 충전 카운트 하지 않는다
-        if (SingletonMonoBehaviour<UserDataManager>.Instance.IsBatteryFull() == true)
+        if (SingletonMonoBehaviour<UserDataManager>.Instance.IsBatteryFull())
         {
             autoRecoverTimer = 0;
             fullChargeSeconds = 0;
@@ -248,7 +248,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
     /// <summary>
     /// OnPause되는 시점에 로컬 시간을 기준으로 기록해서 나중에 계산한다
     /// </summary>
-    private void SetPuasedTimeForBatteryAutoRecover()
+    private void SetPausedTimeForBatteryAutoRecover()
     {
         SingletonMonoBehaviour<UserDataManager>.Instance.SetBatteryRecoverPausedTime(autoRecoverTimer);
         SingletonMonoBehaviour<UserDataManager>.Instance.SaveUserData();
@@ -264,7 +264,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
     private void ForceCheckBatteryAutoRecover()
     {
         // valid check
-        if (SingletonMonoBehaviour<UserDataManager>.Instance.IsBatteryFull() == true)
+        if (SingletonMonoBehaviour<UserDataManager>.Instance.IsBatteryFull())
             return;
 
         string pausedTime = SingletonMonoBehaviour<UserDataManager>.Instance.GetBatteryRecoverPausedTime();
@@ -284,7 +284,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
         SingletonMonoBehaviour<UserDataManager>.Instance.SaveUserData();
 
         // 만에 하나 한번에 full 충전이 되버렸다면 return
-        if (SingletonMonoBehaviour<UserDataManager>.Instance.IsBatteryFull() == true)
+        if (SingletonMonoBehaviour<UserDataManager>.Instance.IsBatteryFull())
             return;
 
         // 시간이 흐른 만큼 배터리 자동 충전 카운트에 보정치를 해준다
@@ -366,7 +366,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
 
     /// <summary>
     /// 시간을 카운트한다
-    /// cityDelayList + cityQuestDelayList
+    /// cityDelayList + cityQuestList
     /// </summary>
     private void CountCityTimer()
     {
@@ -382,14 +382,14 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
     /// <summary>
     /// 도시 등장까지 남은 시간을 체크
     /// 1. 도시 등장 대기
-    /// CheckDateTime이 true라면 대기시간 혹은 퀘스트 시간이 얼마남지 않았거나 넘어선 것을 증명
+    /// CompareDateTime이 true라면 대기시간 혹은 퀘스트 시간이 얼마남지 않았거나 넘어선 것을 증명
     /// </summary>
     private void CheckCityDelay()
     {
         // 지정된 시간이 지난 도시를 찾는다
         foreach (UserCityData userCityData in cityDelayList)
         {
-            if (CompareDateTime(userCityData.appearTime) == true)
+            if (CompareDateTime(userCityData.appearTime))
             {
                 shouldSave = true;
 
@@ -412,16 +412,16 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
                     tileMapManager.SetCityObjectBaseAppear(userCityData.objectBaseOwnerGridNo, userCityData.objectBaseOwnerColumnNo);
 
                     // 튜토리얼에서는 패스
-                    if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(102) == false)
+                    if (SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_CITY_EVENT) == false)
                         break;
                 }
 
                 // 4. 푸시 예약 등록
                 // 튜토리얼의 첫번째 섬에서는 푸쉬를 등록하지 않는다
-                if (userCityData.cityId != 602)
+                if (userCityData.cityId != GameSettings.AREA6_EVENT_CITY_ID)
                     this.ShowNotification(NotificationType.CityAppear, mapId, userCityData.cityId);
 
-                if (userCityData.cityId == 101)
+                if (userCityData.cityId == GameSettings.AREA1_EVENT_CITY_ID)
                 {
                     this.ShowNotification(NotificationType.EnablePartsCreate);
                     this.ShowNotification(NotificationType.EnableItemCreate);
@@ -431,7 +431,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
 
         // 튜토리얼을 통과했다면 (도시에 재등장) 새롭게 쿨타임이 설정되니까 
         // 변경된 데이터 구조를 반영해주기 위해 리스트 재설정
-        if (shouldSave == true && SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(102) == true)
+        if (shouldSave && SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_CITY_EVENT))
             InitCityList();
     }
 
@@ -444,13 +444,13 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
         {
             bool isQuestAppear = false;
 
-            if (userCityData.waitForQuestClear == true)
+            if (userCityData.waitForQuestClear)
             {
                 isQuestAppear = true;
             }
             else
             {
-                if (CompareDateTime(userCityData.questTime) == true)
+                if (CompareDateTime(userCityData.questTime))
                 {
                     shouldSave = true;
 
@@ -511,13 +511,13 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
         {
             bool waitForDig = false;
 
-            if (userRuinData.waitForDigging == true)
+            if (userRuinData.waitForDigging)
             {
                 waitForDig = true;
             }
             else
             {
-                if (CompareDateTime(userRuinData.digTime) == true)
+                if (CompareDateTime(userRuinData.digTime))
                 {
                     shouldSave = true;
                     SingletonMonoBehaviour<UserDataManager>.Instance.UpdateWaitForDiggingFlag(userRuinData.ruinId, true);
@@ -590,7 +590,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
         // 지정된 시간이 지난 도감을 찾는다
         foreach (UserProductData userProductData in productDelayList)
         {
-            if (CompareDateTime(userProductData.appearTime) == true)
+            if (CompareDateTime(userProductData.appearTime))
             {
                 shouldSave = true;
 
@@ -609,7 +609,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
             }
         }
 
-        if (shouldSave == true)
+        if (shouldSave)
             InitProductList();
     }
 
@@ -621,18 +621,18 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
         foreach (UserProductData userProductData in productWaitList)
         {
             // 재생산은 productTime이 없다. 본다를 이유가 없음.
-            if (string.IsNullOrEmpty(userProductData.productTime) == true)
+            if (string.IsNullOrEmpty(userProductData.productTime))
                 continue;
 
             bool waitForGet = false;
 
-            if (userProductData.waitForGet == true)
+            if (userProductData.waitForGet)
             {
                 waitForGet = true;
             }
             else
             {
-                if (CompareDateTime(userProductData.productTime) == true)
+                if (CompareDateTime(userProductData.productTime))
                 {
                     shouldSave = true;
                     SingletonMonoBehaviour<UserDataManager>.Instance.UpdateWaitForGetFlag(userProductData.productId, true);
@@ -669,11 +669,11 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
     private void CheckVendingMachineTime()
     {
         if (vendingMachineData == null      // 등록되지 않았거나
-            || vendingMachineData.alreadyAppear == true     // 이미 등장했거나
+            || vendingMachineData.alreadyAppear     // 이미 등장했거나
             || string.IsNullOrEmpty(vendingMachineData.appearTime))     // 값이 없거나 => 튜토리얼 단계에도
             return;
         
-        if (CompareDateTime(vendingMachineData.appearTime) == true)
+        if (CompareDateTime(vendingMachineData.appearTime))
         {
             shouldSave = true;
 
@@ -708,10 +708,10 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
     private void CheckRewardVideoAdStatus()
     {
         // 활성화되었으면 굳이 확인할 필요 없다
-        if (adEnable == true)
+        if (adEnable)
             return;
-        string adEnalbeTime = SingletonMonoBehaviour<UserDataManager>.Instance.GetAdEnalbeTime();
-        adEnable = CompareDateTime(adEnalbeTime);
+        string adEnableTime = SingletonMonoBehaviour<UserDataManager>.Instance.GetAdEnalbeTime();
+        adEnable = CompareDateTime(adEnableTime);
     }
 
     #endregion
