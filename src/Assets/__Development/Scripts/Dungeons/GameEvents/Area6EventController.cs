@@ -507,7 +507,7 @@ public class Area6EventController : GameEventController
     /// </summary>
     void SetMessageEvent603()
     {
-        var isNotMessage = false;
+        var isTalkEnd = false;
 
         tapMessageEnable = true;
         switch (talkIndex)
@@ -595,7 +595,7 @@ public class Area6EventController : GameEventController
                     currentTalkObject.InactivateMainCharaTalkObject();
                     currentTalkObject.InactivateNPCTalkObject();
                     currentTalkObject.InactivatePopupObject();
-                    PlayFadetAnim(uiGroup603.fadeImage, null, OnNextAfterFadeOut, 0.8f);
+                    PlayFadeAnim(uiGroup603.fadeImage, null, OnNextAfterFadeOut, 0.8f);
                 }
                 break;
 
@@ -748,11 +748,11 @@ public class Area6EventController : GameEventController
                 break;
 
             default:
-                isNotMessage = true;
+                isTalkEnd = true;
                 break;
         }
 
-        if(isNotMessage)
+        if(isTalkEnd)
         {
             EndEvent();
         }
@@ -785,7 +785,7 @@ public class Area6EventController : GameEventController
     /// </summary>
     void SetMessageEvent690()
     {
-        var isNotMessage = false;
+        var isTalkEnd = false;
 
         tapMessageEnable = true;
         switch (talkIndex)
@@ -916,7 +916,7 @@ public class Area6EventController : GameEventController
                 {
                     currentTalkObject.InactivateMainCharaTalkObject();
                     currentTalkObject.InactivateNPCTalkObject();
-                    PlayFadetAnim(uiGroup690.fadeImage, null, OnNextAfterFadeOut, 0.8f);
+                    PlayFadeAnim(uiGroup690.fadeImage, null, OnNextAfterFadeOut, 0.8f);
                 }
                 break;
 
@@ -1034,7 +1034,7 @@ public class Area6EventController : GameEventController
                 {
                     currentTalkObject.InactivateMainCharaTalkObject();
                     currentTalkObject.InactivateNPCTalkObject();
-                    PlayFadetAnim(uiGroup690.fadeImage, () =>
+                    PlayFadeAnim(uiGroup690.fadeImage, () =>
                     {
                         SoundManager.Instance.PlayBGM(BGMIndex.Ending, true);
 
@@ -1047,7 +1047,7 @@ public class Area6EventController : GameEventController
 
             case 38:
                 {
-                    PlayFadetAnim(uiGroup690.fadeImage, () =>
+                    PlayFadeAnim(uiGroup690.fadeImage, () =>
                     {
                         uiGroup690.endingObjects[0].SetActive(false);
                         uiGroup690.triangleControllers[0].StopTapMessageEffect();
@@ -1070,7 +1070,7 @@ public class Area6EventController : GameEventController
 
             case 40:
                 {
-                    PlayFadetAnim(uiGroup690.fadeImage, () =>
+                    PlayFadeAnim(uiGroup690.fadeImage, () =>
                     {
                         uiGroup690.endingObjects[2].SetActive(false);
                         uiGroup690.triangleControllers[2].StopTapMessageEffect();
@@ -1083,7 +1083,7 @@ public class Area6EventController : GameEventController
 
             case 41:
                 {
-                    PlayFadetAnim(uiGroup690.fadeImage, () =>
+                    PlayFadeAnim(uiGroup690.fadeImage, () =>
                     {
                         uiGroup690.endingObjects[3].SetActive(false);
                         uiGroup690.triangleControllers[3].StopTapMessageEffect();
@@ -1094,11 +1094,11 @@ public class Area6EventController : GameEventController
                 break;
 
             default:
-                isNotMessage = true;
+                isTalkEnd = true;
                 break;
         }
 
-        if (isNotMessage)
+        if (isTalkEnd)
         {
             EndEvent();
         }

@@ -348,7 +348,7 @@ public class Area1EventController : GameEventController
             case 3:
                 currentTalkObject.InactivateMainCharaTalkObject();
 
-                PlayFadetAnim(uiGroup102.fadeImage, null, OnNextAfterFadeOut, 0.8f);
+                PlayFadeAnim(uiGroup102.fadeImage, null, OnNextAfterFadeOut, 0.8f);
                 break;
 
             case 4:
@@ -816,7 +816,7 @@ public class Area1EventController : GameEventController
             case 3:
                 currentTalkObject.InactivateMainCharaTalkObject();
                 
-                 PlayFadetAnim(uiGroup103.fadeImage, null, OnNextAfterFadeOut, 0.8f);
+                 PlayFadeAnim(uiGroup103.fadeImage, null, OnNextAfterFadeOut, 0.8f);
 
                 break;
 

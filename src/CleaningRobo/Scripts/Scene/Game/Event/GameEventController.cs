@@ -267,7 +267,7 @@ public class GameEventController : MonoBehaviour
     /// <param name="onFadeIn">暗転した時の処理</param>
     /// <param name="onFadeOut">暗転が明けた時の処理</param>
     /// <param name="duration">暗転・明けそれぞれの時間</param>
-    protected void PlayFadetAnim(Image fadeImage, Action onFadeIn, Action onFadeOut, float duration)
+    protected void PlayFadeAnim(Image fadeImage, Action onFadeIn, Action onFadeOut, float duration)
     {
         // フェード中はメッセージ送り不可
         tapMessageEnable = false;
