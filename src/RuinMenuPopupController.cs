@@ -176,7 +176,7 @@ public class RuinMenuPopupController : MonoBehaviour
 			default: break;
 		}
 
-		if (level == 4)
+		if (level == GameSettings.RUIN_MAX_LEVEL)
 		{
 			// レベルMAX
 			digProgressText.text = string.Format(RUIN_LEVEL_MAX_FORMAT, "MAX");
@@ -431,7 +431,7 @@ public class RuinMenuPopupController : MonoBehaviour
 			return;
 		}
 		// バッテリーがない場合は中止する
-		if (SingletonMonoBehaviour<UserDataManager>.Instance.GetItemAmount(2000201) <= 0)
+		if (SingletonMonoBehaviour<UserDataManager>.Instance.GetItemAmount(GameSettings.BATTERY_PACK_ID) <= 0)
 		{
 			// バッテリー不足ポップアップを表示する
 			popupController.ShowCommonReportPopup(CommonMessageType.LackOfBatteryPack);
@@ -439,7 +439,7 @@ public class RuinMenuPopupController : MonoBehaviour
 		}
 
 		// バッテリー情報を更新
-		SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(2000201, -1);
+		SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(GameSettings.BATTERY_PACK_ID, -1);
 		// 遺跡充電フラグ情報を更新
 		SingletonMonoBehaviour<UserDataManager>.Instance.UpdateWaitForDiggingFlag(ruinId, true);
 		// userDataを保存

@@ -71,7 +71,7 @@ public class RuinResultUIGroup
 
 			levelupImage.SetActive(true);
 
-			if (newLevel == 4)
+			if (newLevel == GameSettings.RUIN_MAX_LEVEL)
 			{
 				// 発掘レベル最大説明
 				levelMaxExplainObject.SetActive(true);
@@ -79,7 +79,7 @@ public class RuinResultUIGroup
 				// レベルMAXテキスト
 				levelMaxText.text = "発掘レベルMAX";
 				// バッテリー説明テキスト
-				batteryExplainText.text = string.Format("{0}の発掘が可能に\nなりました！", SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemName(2000201));
+				batteryExplainText.text = string.Format("{0}の発掘が可能に\nなりました！", SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemName(GameSettings.BATTERY_PACK_ID));
 			}
 			else
 			{

@@ -25,7 +25,7 @@ public class UserItemListPopupController : MonoBehaviour
 	protected int selectedItemAmount;
 
 	// リストのインスタンス化が終わっているか
-	private bool initialize;
+	private bool initialized;
 
 	// ポップアップ表示トゥイーン情報
 	private Tween listTweener;
@@ -58,7 +58,7 @@ public class UserItemListPopupController : MonoBehaviour
 	private void CreateList()
 	{
 		//リストのインスタンス化が終わっていない場合実施
-		if (!initialize)
+		if (!initialized)
 		{
 			// アイテム種別ごとにリスト行のコンテンツ作成
 			for (int i = 0; i < itemLayoutGroup.Length; i++)
@@ -92,7 +92,7 @@ public class UserItemListPopupController : MonoBehaviour
 				{
 					// リスト作成
 					int rowNum = (itemDataArray.Length % 3 == 0) ? (itemDataArray.Length / 3) : ((itemDataArray.Length / 3) + 1);
-					int count = -1;
+					int itemIndex = -1;
 					for (int j = 0; j < rowNum; j++)
 					{
 						GameObject row = Instantiate(itemListRowPrefab);
@@ -105,19 +105,19 @@ public class UserItemListPopupController : MonoBehaviour
 						rowList.Add(controller);
 						for (int k = 0; k < 3; k++)
 						{
-							++count;
-							if (itemDataArray.Length <= count)
+							++itemIndex;
+							if (itemDataArray.Length <= itemIndex)
 							{
 								break;
 							}
 
-							controller.elementItemIdList.Add(itemDataArray[count].id);
+							controller.elementItemIdList.Add(itemDataArray[itemIndex].id);
 						}
 					}
 				}
 			}
 
-			initialize = true;
+			initialized = true;
 		}
 	}
 

@@ -18,7 +18,7 @@ public class VendingMachineMenuPopupController : MonoBehaviour
 	public VendingMachineItemPurchasePopupController purchasePopupController;
 
 	// 自オーナーオブジェクト
-	private BaseObjectTileController self;
+	private BaseObjectTileController ownerObject;
 
 	// 購入するときのコールバック
 	private System.Action<BaseObjectTileController, System.Action<int>, int> onPurchase;
@@ -38,7 +38,7 @@ public class VendingMachineMenuPopupController : MonoBehaviour
 		allSoldOut = false;
 
 		// オーナー情報と購入・終了コールバックを保持
-		self = vendingMachineTile;
+		ownerObject = vendingMachineTile;
 		onPurchase = onPurchaseCallback;
 		onClose = onCloseCallback;
 
@@ -82,10 +82,10 @@ public class VendingMachineMenuPopupController : MonoBehaviour
 	/// <summary>
 	/// アイテム獲得ポップアップを開く
 	/// </summary>
-	private void ShowGetItemPopup(int selectedSlot)
+	private void ShowGetItemPopup(int selectedItemId)
 	{
 		// アイテム獲得ポップアップを開く
-		popupController.ShowGetItemPopup(new int[] { selectedSlot }, new int[] { 1 }, (System.Action)null, Show);
+		popupController.ShowGetItemPopup(new int[] { selectedItemId }, new int[] { 1 }, null, Show);
 	}
 
 	/// <summary>
@@ -111,7 +111,7 @@ public class VendingMachineMenuPopupController : MonoBehaviour
 				// 購入コールバック呼び出し
 				if (onPurchase != null)
 				{
-					onPurchase(self, ShowGetItemPopup, selectedSlotItemId);
+					onPurchase(ownerObject, ShowGetItemPopup, selectedSlotItemId);
 				}
 
 				panel.gameObject.SetActive(false);
@@ -141,7 +141,7 @@ public class VendingMachineMenuPopupController : MonoBehaviour
 				// 終了コールバック呼び出し
 				if (onClose != null)
 				{
-					onClose(self, allSoldOut);
+					onClose(ownerObject, allSoldOut);
 				}
 
 				panel.gameObject.SetActive(false);

@@ -66,13 +66,13 @@ public class ItemCreateConfirmPopupController : MonoBehaviour
         {
             normalTitleText.text = "アイテム通常製作";
             normalTitleText.gameObject.SetActive(true);
-            needMoneyAmount = 10;
+            needMoneyAmount = GameSettings.NORMAL_CREATE_COST;
         }
         else
         {
             rapidTitleText.text = "アイテム急速製作";
             rapidTitleText.gameObject.SetActive(true);
-            needMoneyAmount = 30;
+            needMoneyAmount = GameSettings.RAPID_CREATE_COST;
         }
 
         confrimText.text = "ガレキを消費して\nアイテムを製作しますか？";
@@ -137,7 +137,7 @@ public class ItemCreateConfirmPopupController : MonoBehaviour
     public void OnClickCreate()
     {
         // 消費するガレキの数を取得
-        int needAmount = (isRapid) ? 30 : 10;
+        int needAmount = isRapid ? GameSettings.RAPID_CREATE_COST : GameSettings.NORMAL_CREATE_COST;
         
         // 消費するガレキ数が所持しているガレキ数より多の場合、残高不足ポップアップを表示する
         if (needAmount > SingletonMonoBehaviour<UserDataManager>.Instance.GetMoneyAmount())

@@ -121,7 +121,7 @@ public class MCBatteryAndDrillInfoController : MonoBehaviour
         if (isBattery)
         {
             level = SingletonMonoBehaviour<UserDataManager>.Instance.GetBatteryLevel();
-            maxLevel = 5;
+            maxLevel = GameSettings.BATTERY_LV_MAX;
             currentIconId = GameSettings.BATTERY_ITEM_ID_ARRAY[level - 1];
             currentExplainText.text = string.Format(BATTERY_CURRENT_EXPLAIN_FORMAT, SingletonMonoBehaviour<UserDataManager>.Instance.GetBatteryRecoverDuration());
         }
@@ -129,7 +129,7 @@ public class MCBatteryAndDrillInfoController : MonoBehaviour
         else
         {
             level = SingletonMonoBehaviour<UserDataManager>.Instance.GetPower();
-            maxLevel = 10;
+            maxLevel = GameSettings.DRILL_LV_MAX;
             currentIconId = GameSettings.DRILL_ITEM_ID_ARRAY[level - 1];
             currentExplainText.text = string.Format(DRILL_CURRENT_EXPLAIN_FORMAT, level);
         }

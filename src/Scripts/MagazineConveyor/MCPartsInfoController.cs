@@ -58,22 +58,22 @@ public class MCPartsInfoController : MonoBehaviour
         switch (type)
         {
             case PartsType.Bridge:
-                itemId = 3030301;
+                itemId = GameSettings.PARTS_BRIDGE_ID;
                 break;
             case PartsType.Frozen:
-                itemId = 3040301;
+                itemId = GameSettings.PARTS_FROZEN_ID;
                 break;
             case PartsType.Magma:
-                itemId = 3050301;
+                itemId = GameSettings.PARTS_MAGMA_ID;
                 break;
             case PartsType.Poison:
-                itemId = 3060301;
+                itemId = GameSettings.PARTS_POISON_ID;
                 break;
             case PartsType.JetPack:
-                itemId = 3070301;
+                itemId = GameSettings.PARTS_JET_PACK_ID;
                 break;
             case PartsType.Polluted:
-                itemId = 3080301;
+                itemId = GameSettings.PARTS_POLLUTION_ID;
                 break;
 
             default:
@@ -96,22 +96,22 @@ public class MCPartsInfoController : MonoBehaviour
             switch (type)
             {
                 case PartsType.Bridge:
-                    blueprintId = 4030301;
+                    blueprintId = GameSettings.PARTS_BRIDGE_BLUEPRINT_ID;
                     break;
                 case PartsType.Frozen:
-                    blueprintId = 4040301;
+                    blueprintId = GameSettings.PARTS_FROZEN_BLUEPRINT_ID;
                     break;
                 case PartsType.Magma:
-                    blueprintId = 4050301;
+                    blueprintId = GameSettings.PARTS_MAGMA_BLUEPRINT_ID;
                     break;
                 case PartsType.Poison:
-                    blueprintId = 4060301;
+                    blueprintId = GameSettings.PARTS_POISON_BLUEPRINT_ID;
                     break;
                 case PartsType.JetPack:
-                    blueprintId = 4070301;
+                    blueprintId = GameSettings.PARTS_JET_PACK_BLUEPRINT_ID;
                     break;
                 case PartsType.Polluted:
-                    blueprintId = 4080301;
+                    blueprintId = GameSettings.PARTS_POLLUTION_BLUEPRINT_ID;
                     break;
 
                 default:

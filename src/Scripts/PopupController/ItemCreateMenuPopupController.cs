@@ -177,13 +177,13 @@ public class ItemCreateMenuTexts
         {
             titleText.text = "アイテム通常製作";
             explainText.text = string.Format("ガレキを消費して\nアイテムを製作します。\n（10分間で{0}個製作）", GameSettings.NORMAL_CREATE_AMOUNT);
-            neededValueText.text = 10.ToString();
+            neededValueText.text = GameSettings.NORMAL_CREATE_COST.ToString();
         }
         else
         {
             titleText.text = "アイテム急速製作";
-            explainText.text = string.Format("ガレキを消費してアイテムを\n<color=#FDA930>今すぐ{0}個</color>製作します。", 12);
-            neededValueText.text = 30.ToString();
+            explainText.text = string.Format("ガレキを消費してアイテムを\n<color=#FDA930>今すぐ{0}個</color>製作します。", GameSettings.RAPID_CREATE_AMOUNT);
+            neededValueText.text = GameSettings.RAPID_CREATE_COST.ToString();
         }
         explainRandomText.text = "図鑑に登録済みの都市の特産品\nからランダムに製作されます。";
         neededText.text = "必要なガレキ";

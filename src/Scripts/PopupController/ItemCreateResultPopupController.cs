@@ -39,21 +39,21 @@ public class ItemCreateResultPopupController : MonoBehaviour
 
         var rowCount = itemIdList.Count / 3;
         int index = -1;
-        List<int> tmp = new List<int>();
+        List<int> rowItemIds = new List<int>();
 
         for (var i = 0; i < rowCount; i++)
         {
             var prefab = InstantiateListRowPrefab();
             var rowController = GetRowController(prefab);
-            tmp.Clear();
+            rowItemIds.Clear();
 
             for (var j = 0; j < 3; j++)
             {
                 index++;
-                tmp.Add(itemIdList[index]);
+                rowItemIds.Add(itemIdList[index]);
             }
 
-            rowController.SetItemInfo(tmp);
+            rowController.SetItemInfo(rowItemIds);
         }
 
         // 余りがある場合は行を作って表示
@@ -62,15 +62,15 @@ public class ItemCreateResultPopupController : MonoBehaviour
         {
             var prefab = InstantiateListRowPrefab();
             var rowController = GetRowController(prefab);
-            tmp.Clear();
+            rowItemIds.Clear();
 
             for (var j = 0; j < mod; j++)
             {
                 index++;
-                tmp.Add(itemIdList[index]);
+                rowItemIds.Add(itemIdList[index]);
             }
 
-            rowController.SetItemInfo(tmp);
+            rowController.SetItemInfo(rowItemIds);
         }
     }
 

@@ -109,7 +109,7 @@ public class MCPartsMenuPopupController : MonoBehaviour
         }
 
         // ガレキを減らす
-        SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(1000101, -neededMoney);
+        SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(GameSettings.MONEY_ID, -neededMoney);
 
         // 製作部品IDを設計図リストに追加して、 MC上視聴可能状態にする
         SingletonMonoBehaviour<UserDataManager>.Instance.AddBlueprint(blueprintId);
@@ -137,7 +137,7 @@ public class MCPartsMenuPopupController : MonoBehaviour
 
         // ガレキを減らす
         var neededMoney = SingletonMonoBehaviour<MasterDataManager>.Instance.GetNeededMoneyByPartsId(itemId);
-        SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(1000101, -neededMoney);
+        SingletonMonoBehaviour<UserDataManager>.Instance.UpdateUserItemAmount(GameSettings.MONEY_ID, -neededMoney);
 
         // 製作部品IDを設計図リストに追加して、MC上視聴可能状態にする
         SingletonMonoBehaviour<UserDataManager>.Instance.AddBlueprint(blueprintId);

@@ -43,22 +43,22 @@ public class OptionMenuPopupController : MonoBehaviour
 
     private void SetSelectedLanguageInfo(Language language)
     {
-        string language_str = string.Empty;
+        string languageName = string.Empty;
         switch (language)
         {
             case Language.Japanese:
-                language_str = "日本語";
+                languageName = "日本語";
                 break;
             case Language.English:
-                language_str = "English";
+                languageName = "English";
                 break;
             case Language.Korean:
-                language_str = "한글";
+                languageName = "한글";
                 break;
         }
-        if(string.IsNullOrEmpty(language_str) == false)
+        if(string.IsNullOrEmpty(languageName) == false)
         {
-            selectedLanguageText.text = language_str;
+            selectedLanguageText.text = languageName;
         }
     }
 
@@ -132,9 +132,7 @@ public class OptionMenuPopupController : MonoBehaviour
 
     public void OnClickReview()
     {
-        string url = null;
-
-        url = "market://details?id=com.example.game";
+        string url = "market://details?id=com.example.game";
 
         if (string.IsNullOrEmpty(url) == false)
         {

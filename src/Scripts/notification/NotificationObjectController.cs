@@ -23,7 +23,7 @@ public class NotificationObjectController : MonoBehaviour
 
         if (SingletonMonoBehaviour<NotificationManager>.Instance.GetMessageCount() > 0)
         {
-            InitTrnsform();
+            InitTransform();
             tweener = transform.DOScale(Vector2.one, 0.1f)
                 .SetEase(Ease.Linear)
                 .OnStart(() =>
@@ -59,7 +59,7 @@ public class NotificationObjectController : MonoBehaviour
             });
     }
 
-    private void InitTrnsform()
+    private void InitTransform()
     {
         transform.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0.0f, -156.0f, 0.0f);
         transform.localScale = Vector3.zero;

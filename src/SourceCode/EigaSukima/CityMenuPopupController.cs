@@ -140,7 +140,7 @@ public class CityMenuPopupController : MonoBehaviour
         
         int currentCityLevel = SingletonMonoBehaviour<UserDataManager>.Instance.GetCityLevel(cityId);
         cityLevel.text = currentCityLevel.ToString();
-        if (currentCityLevel == 4)
+        if (currentCityLevel == GameSettings.CITY_MAX_LEVEL)
         {
             developmentProgressText.text = string.Format(CITY_LEVEL_MAX_FORMAT, "MAX");
             developmentProgressBar.fillAmount = 1.0f;
@@ -319,18 +319,18 @@ public class CityMenuPopupController : MonoBehaviour
 									  })
 							 .OnComplete(() =>
                                          {
-                                             QuestResultAnimationController qrec = null;
+                                             QuestResultAnimationController resultAnimation = null;
                                              if (questClear)
                                              {
-                                                 qrec = qrGroup.GetClearedAnimation();
+                                                 resultAnimation = qrGroup.GetClearedAnimation();
                                              }
                                              else
                                              {
-                                                 qrec = qrGroup.GetFailedAnimation();
+                                                 resultAnimation = qrGroup.GetFailedAnimation();
                                              }
-                                             if (qrec != null)
+                                             if (resultAnimation != null)
                                              {
-                                                 qrec.StartQuestResultAnimation(InitTweener);
+                                                 resultAnimation.StartQuestResultAnimation(InitTweener);
                                              }
                                              else
                                              {

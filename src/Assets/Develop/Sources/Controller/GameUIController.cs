@@ -462,8 +462,8 @@ public class GameUIController : MonoBehaviour {
     /// <summary>
     /// マップクリアエフェクトを表示
     /// </summary>
-    /// <param name="newMapName">Map Name</param>
-    public void ShowMapClearEffect(string newMapName, int newMapid) {
+    /// <param name="clearedMapName">Cleared Map Name</param>
+    public void ShowMapClearEffect(string clearedMapName, int newMapId) {
         this.mapClearObject.SetActive(true);
         this.mapClearEffect.transform.DOScale(Vector2.one, 1f).SetEase(Ease.OutBounce).OnStart(() => {
             foreach(var v in this.mapClearEffect.GetComponentsInChildren<FadeImageAnimationController>()) {
@@ -480,7 +480,7 @@ public class GameUIController : MonoBehaviour {
 
                 var controller = this.sceneController as MainSceneController;
                 if(controller != null) {
-                    this.ShowMapOpenPopup(newMapName, newMapid, controller.OnEndClearState);
+                    this.ShowMapOpenPopup(clearedMapName, newMapId, controller.OnEndClearState);
                 }
             });
         });

@@ -80,8 +80,8 @@ public class HomeUIController : MonoBehaviour {
             this.RestartIconTween();
             return;
         }
-        foreach(var transform in this.animationIconArray) {
-            var tweener = transform.DOScale(Vector2.one * 0.8f, 1f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
+        foreach(var icon in this.animationIconArray) {
+            var tweener = icon.DOScale(Vector2.one * 0.8f, 1f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
             this.tweenList.Add(tweener);
         }
     }
@@ -140,27 +140,27 @@ public class HomeUIController : MonoBehaviour {
     /// <summary>
     /// アイテム作業場ボタンを押したとき
     /// </summary>
-    /// <param name="CreateItemsNormaly">通常作成のコールバック</param>
+    /// <param name="normalCreateCallback">通常作成のコールバック</param>
     /// <param name="onClose">クローズ時のコールバック</param>
-    public void OnClickCreateItemNormaly(System.Action CreateItemsNormaly, System.Action CreateItemsRapidly, System.Action onClose) {
+    public void OnClickCreateItemNormaly(System.Action normalCreateCallback, System.Action rapidCreateCallback, System.Action onClose) {
         if(!this.CheckItemCreateCondition()) {
             this.popupController.ShowCommonReportPopup(CommonMessageType.DisableItemCreate, null, null);
         } else {
-            this.itemNormalCreatePopupController.ShowItemCreatePopup(CreateItemsNormaly, CreateItemsRapidly, onClose);
+            this.itemNormalCreatePopupController.ShowItemCreatePopup(normalCreateCallback, rapidCreateCallback, onClose);
         }
     }
 
     /// <summary>
     /// アイテムラピッド作業場を押したとき
     /// </summary>
-    /// <param name="CreateItemsNormaly"></param>
-    /// <param name="CreateItemsRapidly"></param>
+    /// <param name="normalCreateCallback"></param>
+    /// <param name="rapidCreateCallback"></param>
     /// <param name="onClose"></param>
-    public void OnClickCreateItemRapidly(System.Action CreateItemsNormaly, System.Action CreateItemsRapidly, System.Action onClose) {
+    public void OnClickCreateItemRapidly(System.Action normalCreateCallback, System.Action rapidCreateCallback, System.Action onClose) {
         if(!this.CheckItemCreateCondition()) {
             this.popupController.ShowCommonReportPopup(CommonMessageType.DisableItemCreate, null, null);
         } else {
-            this.itemRapidCreatePopupController.ShowItemCreatePopup(CreateItemsNormaly, CreateItemsRapidly, onClose);
+            this.itemRapidCreatePopupController.ShowItemCreatePopup(normalCreateCallback, rapidCreateCallback, onClose);
         }
     }
 
@@ -169,7 +169,7 @@ public class HomeUIController : MonoBehaviour {
     /// </summary>
     /// <returns>True:条件を満たしている、False:条件を満たしていない</returns>
     private bool CheckPartsCreateCondition() {
-        return SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(102);
+        return SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_CITY_EVENT);
     }
 
     /// <summary>
@@ -177,7 +177,7 @@ public class HomeUIController : MonoBehaviour {
     /// </summary>
     /// <returns>True:条件を満たしている、False:条件を満たしていない</returns>
     private bool CheckItemCreateCondition() {
-        return SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(102);
+        return SingletonMonoBehaviour<UserDataManager>.Instance.ExistPastEventId(GameSettings.EVENT_AREA1_CITY_EVENT);
     }
 
     /// <summary>

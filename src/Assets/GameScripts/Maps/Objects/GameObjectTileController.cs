@@ -276,7 +276,7 @@ public class GameObjectTileController : BaseObjectTileController
 	public override void ControlBlinkEffect()
 	{
 		base.ControlBlinkEffect();
-		blinkEffect.SetActive(blinkEffect.activeInHierarchy ? false : true);
+		blinkEffect.SetActive(!blinkEffect.activeInHierarchy);
 	}
 
 	/// <summary>
@@ -301,7 +301,7 @@ public class GameObjectTileController : BaseObjectTileController
 		base.InvokeAppearDecoration();
 
 		// 見た目だけ５秒遅らせて出現させる
-		Invoke("AppearDecoration", 5.0f);
+		Invoke("AppearDecoration", GameSettings.DECORATION_OBJECT_BASE_DELAY);
 	}
 
 	/// <summary>

@@ -55,8 +55,8 @@ public class MapEditObjectTileController : BaseObjectTileController
 			else if (objectConnectionType == ConnectionType.Sub)
 			{
 				// 連結元と同じ色を設定する
-				MapEditObjectTileController etCon = tileMapManager.GetObjectTileController(objectOwnerGridNo, objectOwnerColumnNo) as MapEditObjectTileController;
-				statusImage.color = etCon.statusImage.color;
+				MapEditObjectTileController ownerTile = tileMapManager.GetObjectTileController(objectOwnerGridNo, objectOwnerColumnNo) as MapEditObjectTileController;
+				statusImage.color = ownerTile.statusImage.color;
 			}
 			ShowStatusImage();
 
@@ -92,8 +92,8 @@ public class MapEditObjectTileController : BaseObjectTileController
 			else if (objectBaseConnectionType == ConnectionType.Sub)
 			{
 				// 連結元と同じ色を設定する
-				MapEditObjectTileController etCon = tileMapManager.GetObjectTileController(objectBaseOwnerGridNo, objectBaseOwnerColumnNo) as MapEditObjectTileController;
-				statusImage.color = etCon.statusImage.color;
+				MapEditObjectTileController ownerTile = tileMapManager.GetObjectTileController(objectBaseOwnerGridNo, objectBaseOwnerColumnNo) as MapEditObjectTileController;
+				statusImage.color = ownerTile.statusImage.color;
 			}
 			ShowStatusImage();
 		}

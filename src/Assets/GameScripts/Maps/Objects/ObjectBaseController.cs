@@ -40,7 +40,7 @@ public class ObjectBaseController : MonoBehaviour
 		objectImage.transform.localRotation = Quaternion.Euler(0, 0, rotationZValue);
 
 		// 状態が変化したため可視性を改めて判定させる
-		SetVisbility(objectImage.sprite != null);
+		SetVisibility(objectImage.sprite != null);
 	}
 
 	/// <summary>
@@ -52,14 +52,14 @@ public class ObjectBaseController : MonoBehaviour
 		objectImage.sprite = null;
 		rotationZ = 0;
 		objectImage.transform.localRotation = Quaternion.Euler(Vector3.zero);
-		SetVisbility(false);
+		SetVisibility(false);
 	}
 
 	/// <summary>
 	/// 可視性の変更
 	/// </summary>
 	/// <param name="visibility">可視性(true : 可視, false : 不可視)</param>
-	private void SetVisbility(bool visibility)
+	private void SetVisibility(bool visibility)
 	{
 		gameObject.SetActive(visibility);
 	}
@@ -70,7 +70,7 @@ public class ObjectBaseController : MonoBehaviour
 	public void Activate()
 	{
 		// NOTE: 画像が存在する場合は起動させる
-		SetVisbility(objectImage.sprite != null);
+		SetVisibility(objectImage.sprite != null);
 	}
 
 	/// <summary>
@@ -78,6 +78,6 @@ public class ObjectBaseController : MonoBehaviour
 	/// </summary>
 	public void Inactivate()
 	{
-		SetVisbility(false);
+		SetVisibility(false);
 	}
 }

@@ -245,11 +245,8 @@ public class MapEditSceneController : BaseMainSceneController
                     // 自販機の場合
                     else if(SingletonMonoBehaviour<MasterDataManager>.Instance.IsVendingMachine(GetMapId(), selectedObjectId))
                     {
-                        int gridNo = objectTile.GridNo;
-                        int columnNo = objectTile.ColumnNo;
-
                         // マップ座標
-                        objectTile.SetPositionText(columnNo + "," + gridNo);
+                        objectTile.SetPositionText(objectTile.ColumnNo + "," + objectTile.GridNo);
                     }
                 }
             }

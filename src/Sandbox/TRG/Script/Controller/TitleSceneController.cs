@@ -30,7 +30,7 @@ public class TitleSceneController : BaseSceneController
     protected override void Awake()
     {
         // ゲームのバージョン
-        versionText.text = "Ver. 1.0.3";
+        versionText.text = "Ver. " + GameSettings.AppVersion;
 
         // ローディング系を表示
         loadingIndicator.SetActive(true);
@@ -85,7 +85,7 @@ public class TitleSceneController : BaseSceneController
         else
         {
             // シーン変更
-            ChangeScene("MainScene");
+            ChangeScene(GameSettings.SCENE_NAME_MAIN_SCENE);
         }
     }
 
@@ -93,7 +93,7 @@ public class TitleSceneController : BaseSceneController
     private void OnEndOpeningMovie()
     {
         // 白フェードでゲームスタート
-        ChangeScene("MainScene", Color.white);
+        ChangeScene(GameSettings.SCENE_NAME_MAIN_SCENE, Color.white);
     }
 
     /// <summary>フェードアニメーションの終了</summary>

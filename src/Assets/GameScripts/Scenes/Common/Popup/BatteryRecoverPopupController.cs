@@ -34,12 +34,12 @@ public class BatteryRecoverPopupController : ScenePopupController
     public void ShowPopup(int batteryValue, System.Action onRecover, GameUIController uiController)
     {
         uiCon = uiController;
-        message1.text = string.Format(MESSAGE1_FORMAT, SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemName(2000201));
+        message1.text = string.Format(MESSAGE1_FORMAT, SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemName(GameSettings.BATTERY_PACK_ID));
         message2.text = "（1個で50回復します）";
         message3.text = string.Format(MESSAGE3_FORMAT, batteryValue);
         buttonPositive.text = "充電する";
         buttonNegative.text = "戻る";
-        adButtonText.text = "広告を見て" + SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemName(2000201) + "を入手";
+        adButtonText.text = "広告を見て" + SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemName(GameSettings.BATTERY_PACK_ID) + "を入手";
         adButton.SetActive(false);
         var con = uiController.sceneController as MainSceneController;
         if (con != null)

@@ -23,7 +23,7 @@ public class DigBatteryChargePopupController : ScenePopupController
     public void ShowPopup(System.Action onCharge)
     {
         confirmMessage.text = "次のアイテムを使用して\nバッテリーをMAXにします。\nよろしいですか？";
-        ItemData battery = SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemData(2000201);
+        ItemData battery = SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemData(GameSettings.BATTERY_PACK_ID);
         itemIcon.sprite = battery.sprite;
         itemMessage.text = battery.name + "  x1";
         positiveButton.text = "OK";

@@ -23,7 +23,7 @@ public class MapOpenPopupController : ScenePopupController
         congratulationsText.text = "おめでとうございます！";
         areaClearText.text = string.Format(CLEARED_MAP_NAME_FORMAT, clearedMapName);
         batteryChargedText.text = "バッテリー全回復";
-        if (openedMapId <= 6)
+        if (openedMapId <= GameSettings.FINAL_MAP_ID)
         {
             newAreaText.gameObject.SetActive(true);
             newAreaText.text = string.Format(NEW_MAP_NAME_FORMAT, SingletonMonoBehaviour<MasterDataManager>.Instance.GetMapName(openedMapId));

@@ -33,7 +33,7 @@ public class RewardAdPopupController : ScenePopupController
         onCloseAd = onCloseAdCallback;
         onFailed = onFailedCallback;
         titleText.text = "広告を見てリワードをゲット！";
-        itemIcon.sprite = SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemSprite(2000201);
+        itemIcon.sprite = SingletonMonoBehaviour<MasterDataManager>.Instance.GetItemSprite(GameSettings.BATTERY_PACK_ID);
         itemAmount.text = "1";
         watchButtonText.text = "見る";
         cancelButtonText.text = "キャンセル";
@@ -45,7 +45,7 @@ public class RewardAdPopupController : ScenePopupController
     public void OnClickItem()
     {
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SEIndex.ButtonPositive);
-        popupController.ShowItemDetailPopup(2000201);
+        popupController.ShowItemDetailPopup(GameSettings.BATTERY_PACK_ID);
     }
 
     void OnSelectWatch()

@@ -66,10 +66,10 @@ public class ScenePopupController : MonoBehaviour
         }
 
         gameObject.SetActive(true);
-        bool isVisibled = (Vector2)panel.localScale == Vector2.zero ? true : false;
+        bool isHidden = (Vector2)panel.localScale == Vector2.zero;
 
         // 消えている場合はポップアップを表示する
-        if (isVisibled)
+        if (isHidden)
         {
             tweener = panel
                 .DOScale(Vector2.one, 0.1f)
