@@ -674,7 +674,7 @@ public class UserDataManager : SingletonMonoBehaviour<UserDataManager>
     /// <summary>
     /// 広告が有効化になる時間を取得
     /// </summary>
-    public string GetAdEnalbeTime()
+    public string GetAdEnableTime()
     {
         return userData.adEnableTime;
     }

@@ -787,8 +787,8 @@ public class TileMapManager : MonoBehaviour
     }
     public void ShowVendingMachine()
     {
-        var userVender = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserVendingMachineData();
-        var owner = GetObjectTileController(userVender.currentGridNo, userVender.currentColumnNo);
+        var vendingMachineData = SingletonMonoBehaviour<UserDataManager>.Instance.GetUserVendingMachineData();
+        var owner = GetObjectTileController(vendingMachineData.currentGridNo, vendingMachineData.currentColumnNo);
         
         owner.ActivateSelfAndSub();
     }

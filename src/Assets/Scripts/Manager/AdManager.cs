@@ -38,7 +38,7 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
         rewardVideo.OnAdFailedToLoad += RewardVideoCallbackOnAdFailedToLoad;
         rewardVideo.OnAdOpening += RewardVideoCallbackOnAdOpened;
         rewardVideo.OnAdStarted += RewardVideoCallbackOnAdStarted;
-        rewardVideo.OnAdRewarded += RewardVideoCallbackOnAdRewared;
+        rewardVideo.OnAdRewarded += RewardVideoCallbackOnAdRewarded;
         rewardVideo.OnAdClosed += RewardVideoCallbackOnAdClosed;
         rewardVideo.OnAdLeavingApplication += RewardVideoCallbackOnAdLeavingApplication;
 
@@ -214,11 +214,11 @@ public class AdManager : SingletonMonoBehaviour<AdManager>
         Debug.Log("[== AdManager ==] RewardVideo : AdStarted");
     }
 
-    public void RewardVideoCallbackOnAdRewared(object sender, Reward args)
+    public void RewardVideoCallbackOnAdRewarded(object sender, Reward args)
     {
         string type = args.Type;
         double amount = args.Amount;
-        Debug.Log("[== AdManager ==] RewardVideo : OnAdRewared : " + amount + " " + type);
+        Debug.Log("[== AdManager ==] RewardVideo : OnAdRewarded : " + amount + " " + type);
 
         // 1. 아이템 지급
         int rewardItemId = 0;

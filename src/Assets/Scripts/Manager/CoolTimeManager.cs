@@ -710,7 +710,7 @@ public class CoolTimeManager : SingletonMonoBehaviour<CoolTimeManager>
         // 활성화되었으면 굳이 확인할 필요 없다
         if (adEnable)
             return;
-        string adEnableTime = SingletonMonoBehaviour<UserDataManager>.Instance.GetAdEnalbeTime();
+        string adEnableTime = SingletonMonoBehaviour<UserDataManager>.Instance.GetAdEnableTime();
         adEnable = CompareDateTime(adEnableTime);
     }
 

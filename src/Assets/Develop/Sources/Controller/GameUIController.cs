@@ -257,7 +257,7 @@ public class GameUIController : MonoBehaviour {
     /// </summary>
     private void Update() {
         if(this.adButtonDisable.activeInHierarchy) {
-            var enableTime = SingletonMonoBehaviour<UserDataManager>.Instance.GetAdEnalbeTime();
+            var enableTime = SingletonMonoBehaviour<UserDataManager>.Instance.GetAdEnableTime();
             this.adCoolTimeText.text = GameCommon.GetLeftTimeString(enableTime);
         }
     }
